@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum AllianceColor
+{
+    /// <summary>
+    /// None marks no alliance.
+    /// </summary>
+    None,
+    Red,
+    Blue
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Autonomous rolling-goal score: 30 points per ball in a side goal, 60 per ball in a centre goal.
+/// </summary>
+public class AutoRollingGoalsScore : MonoBehaviour {
+	public Transform centerGoalBlue;
+	public Transform centerGoalRed;
+
+	private int scoreR;
+	private int scoreB;
+	
+	private int scoreCenterRed;
+	private int scoreCenterBlue;
+
+	public List<Transform> goalItemsR = new List<Transform>();
+	public List<Transform> goalItemsB = new List<Transform>();
+
+	/// <summary>
+	/// Depends on every AutoRollingGoals.Awake having run first so goalItemsR and goalItemsB are
+	/// complete.
+	/// </summary>
+	void Start () {
+		scoreR = 0;
+		scoreB = 0;
+		// Centre goals subscribe only ballIn, so a ball leaving a centre goal never subtracts its
+		// 60 points.
+		centerGoalRed.GetComponent<AutoRollingGoals>().ballIn += ballInCenterRed;
+		centerGoalBlue.GetComponent<AutoRollingGoals>().ballIn += ballInCenterBlue;
+
+		// If a centre goal is also in these lists, a ball in it scores 60 plus 30.
+		foreach (Transform goal in goalItemsR) {
+			goal.GetComponent<AutoRollingGoals>().ballIn += ballInR;
+			goal.GetComponent<AutoRollingGoals>().ballOut += ballOutR;
+		}
+
+		foreach (Transform goal in goalItemsB) {
+			goal.GetComponent<AutoRollingGoals>().ballIn += ballInB;
+			goal.GetComponent<AutoRollingGoals>().ballOut += ballOutB;
+		}
+	}
+
+	public int getAutoRollScoreBlue() {
+		return scoreB;
+	}
+
+	public int getAutoRollScoreRed() {
+		return scoreR;
+	}
+
+	void ballInCenterRed (AutoRollingGoals c) {
+		scoreR = scoreR + 60;
+	}
+
+	void ballOutCenterRed (AutoRollingGoals c) {
+		scoreR = scoreR - 60;
+	}
+
+	void ballInCenterBlue (AutoRollingGoals c) {
+		scoreB = scoreB + 60;
+	}
+
+	void ballOutCenterBlue (AutoRollingGoals c) {
+		scoreB = scoreB - 60;
+	}
+
+	void ballInR (AutoRollingGoals c) {
+		scoreR = scoreR + 30;
+	}
+
+	void ballOutR (AutoRollingGoals c) {
+		scoreR = scoreR - 30;
+	}
+
+	void ballInB (AutoRollingGoals c) {
+		scoreB = scoreB + 30;
+	}
+
+	void ballOutB (AutoRollingGoals c) {
+		scoreB = scoreB - 30;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HeldObject : MonoBehaviour
+{
+    public Transform owner;
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class TurnHandle : MonoBehaviour {
+
+	Dictionary<Rigidbody, int> contained = new Dictionary<Rigidbody, int>();
+
+	void FixedUpdate()
+	{
+		foreach(var obj in contained.Keys) {
+			var localRotation = obj.GetComponent<JointHelper>().LocalNeutralRotation;	
+			
+			localRotation = obj.transform.parent.rotation * localRotation;
+			// The handle is rotated about its hinge axis by the negated z angle of this turner, on
+			// top of its neutral pose.
+			localRotation *= Quaternion.AngleAxis(-transform.rotation.eulerAngles.z, obj.hingeJoint.axis);
+			
+			obj.rotation = localRotation;
+		}
+	}
+	
+	void OnTriggerEnter(Collider c)
+	{
+		// Only rigidbodies tagged Handle are driven; the counts handle handles with several
+		// colliders.
+		if(c.attachedRigidbody != null && c.attachedRigidbody.CompareTag("Handle")) {
+			if(contained.ContainsKey(c.attachedRigidbody)) {
+				contained[c.attachedRigidbody]++;
+			} else {
+				contained.Add(c.attachedRigidbody, 1);
+				Debug.Log("Enter: " + c.attachedRigidbody.name);
+			}
+		}
+	}
+	
+	void OnTriggerExit(Collider c)
+	{
+		if(c.attachedRigidbody != null && contained.ContainsKey(c.attachedRigidbody)) {
+			contained[c.attachedRigidbody]--;
+			if(contained[c.attachedRigidbody] <= 0) {
+				contained.Remove(c.attachedRigidbody);
+				Debug.Log("Exit: " + c.attachedRigidbody.name);
+			}
+		}
+	}
+}
