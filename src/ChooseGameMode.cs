@@ -23,9 +23,9 @@ public class ChooseGameMode : MonoBehaviour {
         if(ProductInfo.current == null) {
             ProductInfo.current = ProductInfo.ReadFromResource("totallyTubular");
         }
-        // Restores the mode saved in PlayerPrefs; if no level has that name, Lookup's result
+        // Restores the mode saved in PlayerPrefs; if no level has that name, the first level
         // becomes the current level.
-        LevelInfo.current = ProductInfo.current.categories[0].levels.Lookup(selected_gamemode);
+        LevelInfo.current = ProductInfo.current.categories[0].levels.Lookup(selected_gamemode) ?? ProductInfo.current.categories[0].levels.First();
     }
 
     public GUIStyle RBCbuttonStyle;

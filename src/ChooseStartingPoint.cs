@@ -58,10 +58,10 @@ public class ChooseStartingPoint : MonoBehaviour {
 
 	    // GUI.tooltip holds the hovered button's tooltip text, and an empty one matches no start
 	    // point.
-	    LevelInfo.StartingPoint sp = LevelInfo.current.startpoints.Lookup(GUI.tooltip);
-		if(sp != null) {
+	    LevelInfo.StartingPoint hovered = LevelInfo.current.startpoints.Lookup(GUI.tooltip);
+		if(hovered != null) {
             Vector2 mp = Event.current.mousePosition;
-            GUIContent label = new GUIContent(sp.desc);
+            GUIContent label = new GUIContent(hovered.desc);
             Vector2 textsize = tooltipStyle.CalcSize(label);
             // If the tooltip would overrun the right screen edge it is placed left of the cursor
             // instead.

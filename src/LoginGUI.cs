@@ -55,6 +55,8 @@ public class LoginGUI : MonoBehaviour
     
     void Start()
     {
+        if (ProductInfo.current == null)
+            ProductInfo.current = ProductInfo.ReadFromResource("totallyTubular");
         enabled = enableLoginPrompt;
         if (!enableLoginPrompt && Session.current is NullSession)
         {

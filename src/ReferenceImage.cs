@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 public class ResourceImage : IImage
 {
     [XmlAttribute]
-    public readonly string src;
+    public string src;
 
     public ResourceImage() {}
     public ResourceImage(string src) { this.src = src; }

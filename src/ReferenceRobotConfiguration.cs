@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 public class PlatformRef
 {
     [XmlAttribute]
-    public readonly TPlatformType id;
+    public TPlatformType id;
 
     [Obsolete("This constructor should only be used by XML serialization", true)]
     public PlatformRef() {}
@@ -23,7 +23,7 @@ public class PlatformRef
 public class AchievementRef
 {
     [XmlAttribute]
-    public readonly string slug;
+    public string slug;
 
     [Obsolete("This constructor should only be used by XML serialization", true)]
     public AchievementRef() { }

@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 public class ResourceScene : IScene
 {
     [XmlAttribute]
-    public readonly string name;
+    public string name;
 
     [System.Obsolete("This constructor should only be used by XML serialization", true)]
     public ResourceScene() {}
@@ -22,7 +22,7 @@ public class ResourceScene : IScene
 public class DocumentRef
 {
     [XmlAttribute]
-    public readonly string href;
+    public string href;
 
     [Obsolete("This constructor should only be used by XML serialization", true)]
     public DocumentRef() {}

@@ -14,7 +14,7 @@ using System.Xml.Serialization;
 public class ResourceModel : IModel
 {
     [XmlAttribute]
-    public readonly string src;
+    public string src;
 
     [Obsolete("This constructor should only be used by XML serialization", true)]
     public ResourceModel() {}
