@@ -37,13 +37,17 @@ public class RobotClassesTests
     }
 
     [Fact]
-    public void SessionStartsLoggedOutAndTheServiceIsReachedThroughTheScheduler()
+    public void SessionStartsLoggedOutAndCS2NRequestsRunThroughTheScheduler()
     {
         World.Reset();
         Assert.IsType<NullSession>(Session.current);
         Assert.False(Session.current.IsOnline());
-        Assert.False(CS2N.IsAvailable());
-        Host.Frames(2);
-        Assert.True(CS2N.IsAvailable());
+        CS2NService.AddUser("ada", "pw", "Ada", "Lovelace");
+        var session = new CS2N();
+        LoginResult? result = null;
+        session.Login("ada", "pw", r => result = r);
+        Assert.Equal(LoginResult.SUCCESS, result);
+        Host.Frames(3);
+        Assert.Equal("Ada Lovelace", session.GetUserFullName());
     }
 }
