@@ -42,7 +42,11 @@ public static class Scenes
         foreach (var style in new[] { gui.buttonSigninCS2N, gui.buttonCreateCS2N, gui.buttonSigninGuest, gui.buttonLogout })
             Size(style, 100, 30);
         if (BinderData.PlatformType == TPlatformType.LearningSuite || BinderData.PlatformType == TPlatformType.IPad)
-            login.AddComponent<TTSplash>();
+        {
+            var splash = login.AddComponent<TTSplash>();
+            splash.RVWBanner = new Texture2D(296, 291) { name = "RVWBanner" };
+            splash.gameNameBanner = new Texture2D(531, 82) { name = "gameNameBanner" };
+        }
         login.SetActive(true);
     }
 
