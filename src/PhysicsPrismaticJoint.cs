@@ -68,7 +68,7 @@ public class PhysicsPrismaticJoint : RobotJoint
             value = Mathf.Clamp(value, minPos, maxPos);
             if (freeSpin && !enablePuppet)
             {
-                rigidbody.position = transform.TransformPoint(neutralPosition + value * Axis);
+                rigidbody.position = transform.parent.TransformPoint(neutralPosition + value * Axis);
             }
             else
             {
