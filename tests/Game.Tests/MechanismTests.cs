@@ -89,4 +89,106 @@ public class MechanismTests
         Host.Frames(5);
         Near(new Vector3(.1f, .2f, .1f), p.transform.position);
     }
+    [Fact]
+    public void AnimationJointSamplesItsClipClampedOrLooping()
+    {
+        World.Reset();
+        var r = Robot();
+        var lift = Joint<AnimationJoint>(r, "lift", 5);
+        var tread = Joint<AnimationJoint>(r, "tread", 5);
+        lift.positionScale = tread.positionScale = 2;
+        tread.loop = true;
+        Part(lift.gameObject, "top");
+        Part(tread.gameObject, "top");
+        r.SetActive(true);
+        Run(lift, 1);
+        Run(tread, 1);
+        Host.Frames(25);
+        Assert.Equal(2, lift.Position);
+        Assert.Equal(2, lift.transform.Find("top").localPosition.y, 3);
+        Assert.Equal(1.25f, tread.transform.Find("top").localPosition.y, 3);
+    }
+
+    [Fact]
+    public void ScissorbotWristAndGripperEachStopClosingPastTheOthersLimit()
+    {
+        World.Reset();
+        var r = Robot();
+        var wrist = Joint<ScissorbotWrist>(r, "wrist", 180, 0, .2f);
+        var grip = Joint<ScissorbotGripper>(wrist.gameObject, "gripper", 180);
+        grip.position = 70;
+        grip.max = grip.positionScale = 90;
+        grip.wrist = wrist;
+        wrist.gripper = grip;
+        r.SetActive(true);
+        Run(grip, -1);
+        Host.Frames(10);
+        Assert.InRange(grip.Position, 58, 59.5f);
+        Run(wrist, -1);
+        Host.Frames(10);
+        Assert.Equal(0, wrist.Position, 2);
+        Run(wrist, 1);
+        Host.Frames(30);
+        Assert.True(wrist.Position > 35);
+        Assert.Equal(0, grip.Position);
+    }
+
+    [Fact]
+    public void ScissorLiftRaisesTheCentreOfMassCameraAndColliders()
+    {
+        World.Reset();
+        var cam = World.Add<SwitchCamera>("camera");
+        var r = Robot();
+        var joint = Joint<AnimationJoint>(r, "lift", 1);
+        var lift = joint.gameObject.AddComponent<ScissorLift>();
+        lift.COM1 = .4f;
+        lift.cameraExtension = 1;
+        lift.colliderTop = Part(joint.gameObject, "top", 0, 1, 1).transform;
+        lift.colliders = new List<Collider> { Part(joint.gameObject, "scissor").AddComponent<BoxCollider>() };
+        r.SetActive(true);
+        Run(joint, 1);
+        Host.Frames(25);
+        Run(joint, 0);
+        Host.Frames(2);
+        Assert.Equal(.2f, r.rigidbody.centerOfMass.y, 3);
+        Near(new Vector3(0, 2, -2), cam.cameraOffset);
+        Near(new Vector3(0, .7f, .5f), cam.lookOffset);
+        Assert.Equal(1.5f, lift.colliders[0].transform.localScale.y, 3);
+    }
+
+    [Fact]
+    public void ConstrainRotationKeepsTheBodyOnItsHingeAxisAndNeutralPosition()
+    {
+        World.Reset();
+        var r = Robot();
+        var p = Part(r, "flap", 0, .2f);
+        var n = p.transform.localRotation = Quaternion.AngleAxis(90, Vector3.up);
+        p.AddComponent<ConstrainRotation>();
+        r.SetActive(true);
+        p.transform.localPosition = Vector3.one;
+        p.transform.localRotation = n * Quaternion.AngleAxis(20, Vector3.up) * Quaternion.AngleAxis(30, Vector3.right);
+        Host.Frame();
+        Near(new Vector3(0, .2f, 0), p.transform.localPosition);
+        Assert.True(Quaternion.Angle(n * Quaternion.AngleAxis(30, Vector3.right), p.transform.localRotation) < .1f);
+    }
+
+    [Fact]
+    public void FreezeRayHoldsTheRobotWhileNoWheelMoves()
+    {
+        World.Reset();
+        var r = Robot();
+        var wheels = new RobotJoint[] { Joint<PhysicsJoint>(r, "left", 180, -.2f), Joint<PhysicsJoint>(r, "right", 180, .2f) };
+        r.AddComponent<FreezeRayLipstickTaser>().wheels = wheels;
+        r.SetActive(true);
+        var frozen = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationY;
+        Host.Frame();
+        Assert.Equal(frozen, r.rigidbody.constraints);
+        Run(wheels[0], 1);
+        Host.Frames(3);
+        Assert.Equal(RigidbodyConstraints.None, r.rigidbody.constraints);
+        Assert.Equal(RigidbodyConstraints.None, wheels[1].rigidbody.constraints);
+        Run(wheels[0], 0);
+        Host.Frames(5);
+        Assert.Equal(frozen, wheels[1].rigidbody.constraints);
+    }
 }
