@@ -38,7 +38,7 @@ public class MechanismTests
         var j = p.AddComponent<T>();
         foreach (var k in p.GetComponents<UnityEngine.Joint>())
             k.connectedBody = parent.transform.root.rigidbody;
-        (p.GetComponent<RobotMotor>() ?? p.AddComponent<RobotMotor>()).maxSpeed = speed;
+        p.AddComponent<RobotMotor>().maxSpeed = speed;
         return j;
     }
 
@@ -190,5 +190,127 @@ public class MechanismTests
         Run(wheels[0], 0);
         Host.Frames(5);
         Assert.Equal(frozen, wheels[1].rigidbody.constraints);
+    }
+    [Fact]
+    public void InputControllerDrivesNamedMotorsWhileTheProgramIsNotRunning()
+    {
+        World.Reset();
+        RobotInfo.Reload();
+        var dc = RobotInfo.current.levelsettings.driverControls[0];
+        dc.motors = dc.motors.Concat(new[] { new RobotInfo.Motor { name = "ghost" } }).ToArray();
+        var cm = World.Level();
+        var ic = World.Add<InputController>("Input");
+        Input.SetAxis("Vertical", .5f);
+        Input.SetAxis("Horizontal", -.8f);
+        Host.Frames(2);
+        RobotInfo.Reload();
+        var motor = cm.currentRobot.transform.Find("leftMotor").GetComponent<RobotMotor>();
+        Assert.Contains("Warning: Input Controller could not find motor object for ghost", Host.Console);
+        Assert.Equal(-102 / 127f, motor.Torque, 4);
+        Assert.Equal(102 / 127f, cm.currentRobot.transform.Find("rightMotor").GetComponent<RobotMotor>().Torque, 4);
+        Input.SetAxis("Vertical", .00005f);
+        Input.SetAxis("Horizontal", 0);
+        Host.Frame();
+        Assert.False(ic.InUse);
+        Assert.Equal(-102 / 127f, motor.Torque, 4);
+        RobotCControl.RunProgram();
+        new BinderData.Motor(1).Power.Value = 20;
+        Input.SetAxis("Vertical", 1);
+        Host.Frame();
+        Assert.False(ic.InUse);
+        Assert.Equal(.2f, motor.Torque, 4);
+        ic.allowInputControllerAlways = true;
+        Host.Frame();
+        Assert.True(ic.InUse);
+    }
+
+    [Fact]
+    public void HoldObjectGrabsWhenClosedHoldsInItsSlotAndReleasesWhenOpened()
+    {
+        World.Reset();
+        var r = Robot();
+        var claw = Joint<AnimationJoint>(r, "claw", 1);
+        var hold = Part(r, "hand", 0, .2f, .3f).AddComponent<HoldObject>();
+        var box = (BoxCollider)hold.collider;
+        box.isTrigger = true;
+        box.size = Vector3.one * .2f;
+        hold.grippers = new RobotJoint[] { claw };
+        hold.holding = new Rigidbody[2];
+        r.SetActive(true);
+        var ball = World.Ball(new Vector3(.05f, .2f, .35f));
+        World.Ball(new Vector3(0, .2f, .3f), "block").tag = "Untagged";
+        Run(claw, 1);
+        Host.Frames(40);
+        Assert.Equal(new[] { ball }, hold.Held);
+        Assert.Equal(hold.transform, ball.GetComponent<HeldObject>().owner);
+        Near(hold.transform.position, ball.position);
+        Assert.InRange(claw.Position, .6f, .7f);
+        Run(claw, -1);
+        Host.Frames(10);
+        Assert.Empty(hold.Held);
+        Assert.Null(ball.GetComponent<HeldObject>().owner);
+    }
+    [Fact]
+    public void IntakeTakesBallsInShiftsThemAndLetsGoOrEjects()
+    {
+        World.Reset();
+        World.Box("goal", new Vector3(.12f, 0, .35f), Vector3.one * .1f).gameObject.AddComponent<BallGoal>();
+        var r = Robot();
+        var tread = Joint<AnimationJoint>(r, "tread", 1);
+        tread.loop = true;
+        var intake = Part(r, "intake", 0, 0, .3f).AddComponent<Intake>();
+        var box = (BoxCollider)intake.collider;
+        box.isTrigger = true;
+        box.center = new Vector3(0, 0, .05f);
+        box.size = new Vector3(.3f, .2f, .1f);
+        intake.tread = tread;
+        intake.treadPositionScale = 1;
+        intake.ballWidth = .2f;
+        intake.ejectForce = 2;
+        intake.holding = new Rigidbody[2];
+        r.SetActive(true);
+        var ball = World.Ball(new Vector3(0, 0, .35f));
+        var scored = World.Ball(new Vector3(.12f, 0, .35f), "scored");
+        Run(tread, 1);
+        Host.Frames(8);
+        Assert.Equal(new[] { null, ball }, intake.holding);
+        Assert.InRange(ball.position.z, .1f, .25f);
+        Host.Frames(10);
+        Assert.Empty(intake.Held);
+        Assert.Null(ball.GetComponent<HeldObject>().owner);
+        ball.position = new Vector3(0, 0, .35f);
+        Host.Frames(3);
+        Assert.Equal(intake.transform, ball.GetComponent<HeldObject>().owner);
+        Run(tread, -1);
+        Host.Frames(10);
+        Assert.Null(ball.GetComponent<HeldObject>().owner);
+        Assert.Equal(new Vector3(0, 0, 2), ball.velocity);
+        Assert.Null(scored.GetComponent<HeldObject>().owner);
+    }
+
+    [Fact]
+    public void FixedHooksLockBarsBelowTheirCentreAndHangTheRobot()
+    {
+        World.Reset();
+        var r = Robot();
+        var hook = Part(r, "hook", 0, .3f).AddComponent<FixedHooksHang>().gameObject.AddComponent<BoxCollider>();
+        hook.isTrigger = true;
+        hook.center = new Vector3(0, .1f, 0);
+        hook.size = new Vector3(.4f, .2f, .2f);
+        r.SetActive(true);
+        var bar = World.Box("bar", new Vector3(.1f, .45f, .05f), new Vector3(1, .02f, .02f), false);
+        bar.tag = "Hang Bar";
+        bar.transform.rotation = Quaternion.AngleAxis(10, Vector3.up);
+        Host.Frames(3);
+        Near(Vector3.zero, r.transform.position);
+        bar.transform.position = new Vector3(.1f, .35f, .05f);
+        Host.Frames(2);
+        Assert.True(bar.transform.rotation == r.transform.rotation);
+        Near(new Vector3(0, .05f, .05f), r.transform.position);
+        Assert.False(r.rigidbody.useGravity);
+        r.rigidbody.velocity = new Vector3(1, -1, 0);
+        Host.Frames(5);
+        Near(new Vector3(.1f, .03f, .05f), r.transform.position);
+        Assert.False(r.rigidbody.useGravity);
     }
 }
