@@ -23,10 +23,12 @@ public static class RobotPrefabs
             arm.GetComponent<HingeJoint>().limits = new JointLimits { min = -90, max = 90 };
             arm.AddComponent<BoxCollider>().size = new Vector3(0.04f, 0.04f, 0.3f);
             var gripper = Part(arm.transform, "gripper", new Vector3(0, 0, 0.2f));
-            gripper.AddComponent<BoxCollider>().isTrigger = true;
+            var grip = gripper.AddComponent<BoxCollider>();
+            grip.isTrigger = true;
+            grip.size = Vector3.one * 0.1f;
             gripper.AddComponent<HoldObject>().holding = new Rigidbody[1];
             Part(root.transform, "armAngle", new Vector3(0, 0.2f, 0.1f)).AddComponent<Potentiometer>().measuredJoint = joint;
-            Part(root.transform, "irSeeker", new Vector3(0, 0.15f, 0.2f)).AddComponent<IRSeeker>();
+            Part(root.transform, "irSeeker", new Vector3(0, 0.15f, 0.21f)).AddComponent<IRSeeker>();
         });
     }
 

@@ -7,7 +7,7 @@ using System.Linq;
 /// </summary>
 public class RobotControl : MonoBehaviour
 {
-    void Start()
+    void Awake()
     {
         if (RobotInfo.current == null || PlatformInfo.current == null)
         {
