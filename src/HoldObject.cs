@@ -102,8 +102,9 @@ public class HoldObject : MonoBehaviour, ComponentPuppet, ComponentSerializer, I
 
     public bool IsAccepting()
     {
-        // Still able to take another object: closed and at least one free slot.
-        return IsClosed() && holding.Any(h => !h);
+        // Still able to take another object: closed, not yet gripped (Hold refuses then) and at
+        // least one free slot.
+        return IsClosed() && !gripped && holding.Any(h => !h);
     }
 
     public IEnumerable<Rigidbody> Held { get { return holding.Where(h => h); } }

@@ -20,6 +20,12 @@ public class FieldTests
         return World.Box(name, p, Vector3.one * size).gameObject.AddComponent<T>();
     }
 
+    static void Arm(int power, int frames)
+    {
+        new BinderData.Motor(0).Power.Value = power;
+        Host.Frames(frames);
+    }
+
     static string[] Scored(BallGoal g) { return g.ScoredBalls.Select(b => b.name).OrderBy(n => n).ToArray(); }
 
     [Fact]
@@ -118,6 +124,35 @@ public class FieldTests
         Assert.Equal(3 * Mathf.Pow(0.8f, 5), ball.velocity.z, 4);
         Host.Frames(2);
         Assert.Equal(3 * Mathf.Pow(0.8f, 5), ball.velocity.z, 4);
+    }
+
+    [Fact]
+    public void AutoLoadZoneHandsABlockToAGripperClosingInsideItAndNoneToAClosedOne()
+    {
+        World.Reset();
+        RobotInfo.current = RobotInfo.List.Lookup("Tumbler Arm");
+        var model = (GameObject)RobotInfo.current.model.Load();
+        var g = model.GetComponentInChildren<HoldObject>();
+        g.grippers = new RobotJoint[] { model.transform.Find("arm").GetComponent<PhysicsJoint>() };
+        g.thresholds = new[] { 30f };
+        var block = Host.BuildPrefab("Block", b => { b.tag = "Grabbable"; b.AddComponent<Rigidbody>(); b.AddComponent<BoxCollider>(); b.AddComponent<HeldObject>(); });
+        var cm = World.Level();
+        Zone<AutoLoadZone>("load", new Vector3(1, 0, 0), 2).blockPrefab = block;
+        RobotCControl.RunProgram();
+        Arm(100, 15);
+        Arm(0, 5);
+        var robot = cm.currentRobot;
+        robot.transform.position = new Vector3(1, 0, 0);
+        Host.Frames(3);
+        Assert.Empty(Object.FindObjectsOfType(typeof(HeldObject)));
+        Arm(-100, 15);
+        Arm(0, 5);
+        Arm(100, 12);
+        var gripper = robot.GetComponentInChildren<HoldObject>();
+        var held = gripper.Held.Single();
+        Assert.Equal("Block(Clone)", held.name);
+        Assert.Equal(gripper.transform, held.GetComponent<HeldObject>().owner);
+        Assert.Single(Object.FindObjectsOfType(typeof(HeldObject)));
     }
 
     [Fact]
