@@ -9,7 +9,6 @@ namespace UnityEngine
         public JointLimits limits;
 
         Quaternion restLocalRotation = Quaternion.identity;
-        float lastAngle;
         float angularSpeed;
 
         /// <summary>Signed degrees about the axis from the pose the joint had when it was added.</summary>
@@ -30,11 +29,11 @@ namespace UnityEngine
         internal override void Added()
         {
             restLocalRotation = transform.localRotation;
-            lastAngle = 0;
         }
 
         internal override void Step(float dt)
         {
+            float before = angle;
             var body = GetComponent<Rigidbody>();
             if (useMotor && motor.force > 0 && (body == null || !body.isKinematic) && motor.targetVelocity != 0)
             {
@@ -44,9 +43,7 @@ namespace UnityEngine
                 var worldAxis = transform.TransformDirection(axis);
                 transform.RotateAround(transform.TransformPoint(anchor), worldAxis, turn);
             }
-            float now = angle;
-            angularSpeed = Mathf.DeltaAngle(lastAngle, now) / dt;
-            lastAngle = now;
+            angularSpeed = Mathf.DeltaAngle(before, angle) / dt;
         }
     }
 }
