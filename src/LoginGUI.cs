@@ -194,8 +194,6 @@ public class LoginGUI : MonoBehaviour
         bool cs2n = Session.current is CS2N;
         GUI.enabled &= !cs2n;
 
-        DetectEnterKey();
-
         GUI.SetNextControlName("textUsername");
         username = GUI.TextField(new Rect(111, 17, 195, 20), username);
         GUI.SetNextControlName("textPassword");
