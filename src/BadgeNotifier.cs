@@ -61,7 +61,7 @@ public class BadgeNotifier : MonoBehaviour
 
             GUI.BeginGroup(rectangle, motivationWindowStyle);
 
-            var list = Session.current.GetAchievements().Where(ach => ach.GetLevel() == Achievement.Level.Motivation);
+            var list = Session.current.GetAchievements().OrderBy(ach => ach.GetOrdinal()).Where(ach => ach.GetLevel() == Achievement.Level.Motivation);
             var count = list.Count();
             if (count > 4)
             {
@@ -72,6 +72,7 @@ public class BadgeNotifier : MonoBehaviour
                     else
                         list = list.Skip(motivation_achievement.GetOrdinal() - 4);
                 }
+                list = list.Take(4);
                 count = 4;
             }
 
