@@ -197,7 +197,8 @@ namespace UnityEngine
 
         public static void EndGroup() { GUIUtility.PopClip(); }
 
-        // ---- windows: the function runs at once, in a group at the window's rect on the screen
+        // ---- windows: as the engine, the function runs after the calling OnGUI returns (with the skin
+        // the window was given), in a group at the window's rect on the screen
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return DoWindow(id, clientRect, func, GUIContent.Temp(text), skin.window); }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image) { return DoWindow(id, clientRect, func, GUIContent.Temp(image), skin.window); }
@@ -207,6 +208,14 @@ namespace UnityEngine
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent title, GUIStyle style) { return DoWindow(id, clientRect, func, title, style); }
 
         internal static Rect DoWindow(int id, Rect clientRect, WindowFunction func, GUIContent title, GUIStyle style)
+        {
+            GUISkin windowSkin = s_Skin;
+            if (GUIRunner.inPass) GUIRunner.windows.Add(() => { s_Skin = windowSkin; RunWindow(id, clientRect, func, title, style); });
+            else RunWindow(id, clientRect, func, title, style);
+            return clientRect;
+        }
+
+        static void RunWindow(int id, Rect clientRect, WindowFunction func, GUIContent title, GUIStyle style)
         {
             List<Vector2> clips = GUIUtility.SwapClips(new Vector2(clientRect.x, clientRect.y));
             object layout = GUILayoutUtility.BeginWindow(style);
@@ -222,7 +231,6 @@ namespace UnityEngine
                 GUILayoutUtility.EndWindow(layout);
                 GUIUtility.RestoreClips(clips);
             }
-            return clientRect;
         }
 
         public static void FocusWindow(int windowID) { }

@@ -17,6 +17,8 @@ namespace UnityEngine
         internal static bool inPass;
         internal static Event currentEvent;
         internal static EventType passType = EventType.Ignore;
+        // The windows the current OnGUI call opened, run when it returns.
+        internal static readonly List<Action> windows = new List<Action>();
 
         // MouseDown/MouseUp with mousePosition in GUI coordinates (y down), KeyDown/KeyUp with keyCode and character.
         public static void Enqueue(Event e)
@@ -52,6 +54,7 @@ namespace UnityEngine
                     try
                     {
                         h();
+                        for (int i = 0; i < windows.Count; i++) windows[i]();
                     }
                     catch (Exception ex)
                     {
@@ -78,6 +81,7 @@ namespace UnityEngine
             if (!s_Keys.TryGetValue(key, out n))
                 s_Keys[key] = n = s_Keys.Count % (int.MaxValue / IdsPerHandler - 1) + 1;
             s_NextId = n * IdsPerHandler;
+            windows.Clear();
             GUI.ResetCall();
             GUILayoutUtility.ResetCall();
             GUIUtility.ResetCall();
