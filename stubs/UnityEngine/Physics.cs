@@ -51,15 +51,18 @@ namespace UnityEngine
         static void UpdateTriggers()
         {
             var colliders = Colliders();
+            // Each collider's body and bounds once per step, not once per pair.
+            var bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            var boxes = colliders.ToDictionary(c => c, c => c.bounds);
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             foreach (var trigger in colliders.Where(c => c.isTrigger))
                 foreach (var other in colliders)
                 {
                     if (other == trigger || (other.isTrigger && other.id < trigger.id)) continue;
                     var pair = new KeyValuePair<Collider, Collider>(trigger, other);
-                    Rigidbody ra = trigger.attachedRigidbody, rb = other.attachedRigidbody;
+                    Rigidbody ra = bodies[trigger], rb = bodies[other];
                     if ((ra == null && rb == null) || (ra != null && ra == rb) || ignored.Contains(pair)) continue;
-                    if (trigger.bounds.Intersects(other.bounds)) now.Add(pair);
+                    if (boxes[trigger].Intersects(boxes[other])) now.Add(pair);
                 }
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList())
                 Notify(pair, "OnTriggerEnter");
