@@ -24,10 +24,11 @@ public class AutoRollingGoalsScore : MonoBehaviour {
 	void Start () {
 		scoreR = 0;
 		scoreB = 0;
-		// Centre goals subscribe only ballIn, so a ball leaving a centre goal never subtracts its
-		// 60 points.
+		// A ball leaving a centre goal gives its 60 points back.
 		centerGoalRed.GetComponent<AutoRollingGoals>().ballIn += ballInCenterRed;
+		centerGoalRed.GetComponent<AutoRollingGoals>().ballOut += ballOutCenterRed;
 		centerGoalBlue.GetComponent<AutoRollingGoals>().ballIn += ballInCenterBlue;
+		centerGoalBlue.GetComponent<AutoRollingGoals>().ballOut += ballOutCenterBlue;
 
 		// If a centre goal is also in these lists, a ball in it scores 60 plus 30.
 		foreach (Transform goal in goalItemsR) {

@@ -41,7 +41,7 @@ public class ParkingZoneScore : MonoBehaviour
     {
         var body = c.attachedRigidbody;
         int n;
-        if (body == null || !contained.TryGetValue(body, out n))
+        if (!Counts(c) || !contained.TryGetValue(body, out n))
             return;
         if (n <= 1)
             contained.Remove(body);
