@@ -42,6 +42,13 @@ public class SensorTests
             seen.Add(gyro.Position.Value + "/" + gyro.Rate.Value);
         }
         Assert.Equal(new[] { "4/80", "7/140", "11/220", "-10/-280", "10/60" }, seen);
+
+        World.Reset(TPlatformType.rapiROBO);
+        robot = Robot("Tumbler");
+        Host.Frame();
+        robot.transform.rotation = Quaternion.AngleAxis(2, Vector3.up);
+        Host.Frame();
+        Assert.Equal(-2, new BinderData.Gyro(0).Position.Value);
     }
 
     [Fact]
