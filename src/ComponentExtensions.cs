@@ -10,7 +10,7 @@ public static class ComponentExtensions
 	/// </summary>
 	public static IEnumerable<T> FindComponentsInDescendents<T>(this Component c)
 	{
-		return c.GetComponentsInChildren<Component>(true).OfType<T>();
+		return c.gameObject.FindComponentsInDescendents<T>();
 	}
 
 	public static IEnumerable<T> FindComponentsInDescendents<T>(this GameObject go)

@@ -57,10 +57,7 @@ public class RobotControl : MonoBehaviour
         var colliders = this.FindComponentsInDescendents<Collider>().Where(c => !c.isTrigger).ToArray();
         if (colliders.Length == 0)
             return new Bounds(transform.position, Vector3.zero);
-        Bounds bounds = colliders[0].bounds;
-        foreach (var c in colliders.Skip(1))
-            bounds.Encapsulate(c.bounds);
-        return bounds;
+        return colliders.Select(c => c.bounds).Encapsulate();
     }
 
     /// <summary>
