@@ -138,6 +138,7 @@ namespace UnityEngine
         {
             text = text ?? "";
             int id = GUIUtility.GetControlID(FocusType.Keyboard);
+            string name = s_NextControlName;
             s_NextControlName = "";
             Event e = Event.current;
             switch (e.GetTypeForControl(id))
@@ -172,7 +173,7 @@ namespace UnityEngine
                     break;
             }
             string shown = mask == '\0' ? text : new string(mask, text.Length);
-            Log(mask == '\0' ? "TextField" : "PasswordField", position, GUIContent.Temp(shown), style, GUIUtility.keyboardControl == id);
+            Log(mask == '\0' ? "TextField" : "PasswordField", position, GUIContent.Temp(shown), style, GUIUtility.keyboardControl == id, name);
             return text;
         }
 
@@ -288,7 +289,7 @@ namespace UnityEngine
         }
 
         // Records what the Repaint pass draws; the rect is given in the current group's coordinates.
-        internal static void Log(string kind, Rect position, GUIContent content, GUIStyle style, bool on = false)
+        internal static void Log(string kind, Rect position, GUIContent content, GUIStyle style, bool on = false, string name = "")
         {
             if (GUIRunner.passType != EventType.Repaint) return;
             content = content ?? GUIContent.none;
@@ -298,6 +299,7 @@ namespace UnityEngine
                 text = content.text ?? "",
                 tooltip = content.tooltip ?? "",
                 style = style == null ? "" : style.name,
+                name = name,
                 rect = GUIUtility.ToScreenRect(position),
                 on = on,
                 enabled = enabled,

@@ -225,7 +225,7 @@ namespace UnityEngine
 
         static Vector3 ToScreen(Vector2 gui) { return new Vector3(gui.x, Screen.height - gui.y, 0); }
 
-        /// <summary>Clicks, in the next frame, the centre of the control whose text, tooltip or style name is key on the last frame's screen.</summary>
+        /// <summary>Clicks, in the next frame, the centre of the control whose text, tooltip, style name or control name is key on the last frame's screen.</summary>
         public static bool Click(string key)
         {
             var entry = ScreenLog.Find(key);

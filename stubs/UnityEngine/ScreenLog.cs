@@ -10,12 +10,12 @@ namespace UnityEngine
 
         public static IReadOnlyList<ScreenLogEntry> Entries { get { return s_Entries; } }
 
-        // The first entry with positive area whose text, tooltip or style name is key, controls before labels; null if none.
+        // The first entry with positive area whose text, tooltip, style name or control name is key, controls before labels; null if none.
         public static ScreenLogEntry Find(string key)
         {
             if (key == null) return null;
             IEnumerable<ScreenLogEntry> hits = s_Entries.Where(e => e.rect.width > 0f && e.rect.height > 0f
-                && (e.text == key || e.tooltip == key || e.style == key));
+                && (e.text == key || e.tooltip == key || e.style == key || e.name == key));
             return hits.FirstOrDefault(e => e.IsControl) ?? hits.FirstOrDefault();
         }
 
