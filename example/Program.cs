@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game: sets the platform, loads scene 0 and runs frames, applying the input given on
-/// the command line in order, and prints the screen and the console.
+/// the command line in order, and prints the screen and the console; saves the PlayerPrefs at the end, as the engine does on quit.
 /// </summary>
 public static class Program
 {
@@ -56,6 +56,7 @@ public static class Program
                     return 1;
             }
         }
+        PlayerPrefs.Save();
         Console.WriteLine("Scene: " + Application.loadedLevelName);
         Console.WriteLine(ScreenLog.Text());
         return 0;

@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static void Register(GameObject g) { objects.Add(g); }
         internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(g => g.live && !g.destroyed).ToList(); }
 
-        /// <summary>Clears the engine for a new run: objects, scenes, prefabs, web handlers, time, input, screen, prefs, the emulator.</summary>
+        /// <summary>Clears the engine for a new run: objects, scenes, prefabs, web handlers, time, input, screen, the emulator; the prefs are read back from the file the last PlayerPrefs.Save wrote.</summary>
         public static void Reset()
         {
             foreach (var g in objects) Kill(g, false);
@@ -40,7 +40,7 @@ namespace UnityEngine
             Physics.Reset();
             Input.Reset();
             GUIRunner.Reset();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Load();
             Console.Clear();
             OpenedURLs.Clear();
             Quit = false;

@@ -1,11 +1,15 @@
-// Stand-in for the Unity 4 engine: PlayerPrefs (kept in memory for the run).
+// Stand-in for the Unity 4 engine: PlayerPrefs (kept in memory; Save writes them to a file beside the program, read back when the engine starts).
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace UnityEngine
 {
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        static string FilePath { get { return Path.Combine(Application.dataPath, "PlayerPrefs.dat"); } }
 
         static T Get<T>(string key, T defaultValue)
         {
@@ -23,6 +27,21 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
+
+        public static void Save()
+        {
+            using (var file = File.Create(FilePath))
+                new BinaryFormatter().Serialize(file, values);
+        }
+
+        /// <summary>The prefs the last Save wrote, or none (for Host.Reset).</summary>
+        internal static void Load()
+        {
+            values.Clear();
+            if (!File.Exists(FilePath)) return;
+            using (var file = File.OpenRead(FilePath))
+                foreach (var pair in (Dictionary<string, object>)new BinaryFormatter().Deserialize(file))
+                    values[pair.Key] = pair.Value;
+        }
     }
 }
