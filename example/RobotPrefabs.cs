@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The robot prefabs that the robot files name (Robots/Tumbler, Robots/TumblerArm): a chassis with
-/// RobotControl, two motor-driven wheels, and the sensors and arm each robot file lists.
+/// RobotControl, two motor-driven wheels, and the sensors, LED and arm each robot file lists.
 /// </summary>
 public static class RobotPrefabs
 {
@@ -23,12 +23,18 @@ public static class RobotPrefabs
             arm.GetComponent<HingeJoint>().limits = new JointLimits { min = -90, max = 90 };
             arm.AddComponent<BoxCollider>().size = new Vector3(0.04f, 0.04f, 0.3f);
             var gripper = Part(arm.transform, "gripper", new Vector3(0, 0, 0.2f));
+            gripper.layer = 2;   // Ignore Raycast: the trigger blocks no sensor's sight
             var grip = gripper.AddComponent<BoxCollider>();
             grip.isTrigger = true;
             grip.size = Vector3.one * 0.1f;
-            gripper.AddComponent<HoldObject>().holding = new Rigidbody[1];
+            var hold = gripper.AddComponent<HoldObject>();
+            hold.holding = new Rigidbody[1];
+            hold.grippers = new RobotJoint[] { joint };
+            hold.thresholds = new[] { 30f };
             Part(root.transform, "armAngle", new Vector3(0, 0.2f, 0.1f)).AddComponent<Potentiometer>().measuredJoint = joint;
             Part(root.transform, "irSeeker", new Vector3(0, 0.15f, 0.21f)).AddComponent<IRSeeker>();
+            var led = Part(root.transform, "touchLED", new Vector3(0, 0.17f, -0.15f)).AddComponent<RGB_LED>();
+            led.ledRenderer = led.gameObject.AddComponent<MeshRenderer>();
         });
     }
 

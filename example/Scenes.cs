@@ -68,6 +68,7 @@ public static class Scenes
 
         var menu = Inactive("Menu");
         var nav = menu.AddComponent<MenuNavigation>();
+        nav.RVWBanner = new Texture2D(296, 291) { name = "RVWBanner" };
         nav.chooseRobotButtonRect = new Rect(320, 40, 150, 30);
         nav.chooseGameModeButtonRect = new Rect(475, 40, 150, 30);
         nav.chooseStartPointButtonRect = new Rect(630, 40, 160, 30);

@@ -131,10 +131,6 @@ public class FieldTests
     {
         World.Reset();
         RobotInfo.current = RobotInfo.List.Lookup("Tumbler Arm");
-        var model = (GameObject)RobotInfo.current.model.Load();
-        var g = model.GetComponentInChildren<HoldObject>();
-        g.grippers = new RobotJoint[] { model.transform.Find("arm").GetComponent<PhysicsJoint>() };
-        g.thresholds = new[] { 30f };
         var block = Host.BuildPrefab("Block", b => { b.tag = "Grabbable"; b.AddComponent<Rigidbody>(); b.AddComponent<BoxCollider>(); b.AddComponent<HeldObject>(); });
         var cm = World.Level();
         Zone<AutoLoadZone>("load", new Vector3(1, 0, 0), 2).blockPrefab = block;

@@ -95,7 +95,7 @@ public class MenuTests
         Assert.Equal("Tumbler Arm", RobotInfo.current.name);
         Assert.Equal("Tumbler Arm", PlayerPrefs.GetString("Selected Robot"));
         Assert.True(World.Shows("TUMBLER ARM") && World.Shows("LENGTH: 45 cm | WIDTH: 46 cm | WHEELS: 10.0 cm diameter"));
-        Assert.Equal(new[] { "arm: Motor A", "leftMotor: Motor B", "rightMotor: Motor C", "irSeeker: Sensor Port 1", "armAngle: Sensor Port 3" }, Drawn("anatomyTextStyle").Select(e => e.text));
+        Assert.Equal(new[] { "arm: Motor A", "leftMotor: Motor B", "rightMotor: Motor C", "irSeeker: Sensor Port 1", "touchLED: Sensor Port 2", "armAngle: Sensor Port 3" }, Drawn("anatomyTextStyle").Select(e => e.text));
         Assert.NotNull(GameObject.Find("TumblerArm(Clone)"));
         Assert.Null(GameObject.Find("Tumbler(Clone)"));
     }

@@ -32,7 +32,6 @@ public class ReplayTests
         robot.GetComponentInChildren<HoldObject>().Hold(ball);
         var rec = World.Add<Recorder>("recorder", r => { r.filename = file; r.serializers = new[] { robot.AddComponent<GameObjectSerializer>(), ball.gameObject.AddComponent<GameObjectSerializer>() }; });
         RobotCControl.RunProgram();
-        new BinderData.Motor(0).Power.Value = 50;
         new BinderData.Motor(2).Power.Value = 100;
         rec.StartRecording();
         Host.Seconds(0.5f);
@@ -51,13 +50,13 @@ public class ReplayTests
         Assert.False(play.playback);
         Assert.Equal(again, gripper.holding[0]);
         Assert.True(Vector3.Distance(gripper.transform.position, again.position) < 1e-3f);
-        Assert.Equal(new[] { 36.0, 72, 0 }, new[] { "arm", "rightMotor", "leftMotor" }.Select(j => System.Math.Round(Joint(copy, j), 1)));
+        Assert.Equal(new[] { 39.0, 72, 0 }, new[] { "arm", "rightMotor", "leftMotor" }.Select(j => System.Math.Round(Joint(copy, j), 1)));
         Assert.DoesNotContain(Host.Console, l => l.StartsWith("Error"));
         play.playback = true;
         Host.Frame();
         play.playback = false;
         Host.Seconds(2);
-        Assert.Equal(0, Joint(copy, "arm"), 1);
+        Assert.Equal(0, Joint(copy, "rightMotor"), 1);
         File.Delete(file);
     }
 

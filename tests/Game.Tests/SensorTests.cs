@@ -70,11 +70,11 @@ public class SensorTests
         World.Reset();
         Robot("Tumbler Arm");
         var ir = new BinderData.IRSeeker(0);
-        var beacon = Beacon(new Vector3(1.2f, 0.15f, 0.7f));
+        var beacon = Beacon(new Vector3(0, 0.15f, 1.21f));
         Host.Frame();
         var read = new[] { ir.Direction, ir.Strength1, ir.Strength2, ir.Strength3, ir.Strength4, ir.Strength5 };
-        Assert.Equal(new[] { 8, 0, 0, 0, 145, 67 }, read.Select(c => c.Value));
-        World.Box("wall", new Vector3(0.6f, 0.15f, 0.45f), new Vector3(0.1f, 0.3f, 0.1f), false);
+        Assert.Equal(new[] { 5, 0, 24, 217, 24, 0 }, read.Select(c => c.Value));
+        World.Box("wall", new Vector3(0, 0.15f, 0.7f), new Vector3(0.1f, 0.3f, 0.1f), false);
         Host.Frame();
         Assert.Equal(new[] { 0, 0, 0, 0, 0, 0 }, read.Select(c => c.Value));
         foreach (var outside in new[] { new Vector3(0.3f, 0.15f, -1), new Vector3(-0.5f, 0.15f, 3) })
@@ -109,14 +109,12 @@ public class SensorTests
     public void LEDShowsTheChannelColourAndItsName()
     {
         World.Reset();
-        var model = RobotInfo.current.model.Load();
-        model.AddComponent<RGB_LED>().ledRenderer = model.AddComponent<MeshRenderer>();
+        RobotInfo.current = RobotInfo.List.Lookup("Tumbler Arm");
         var cm = World.Level();
         var names = World.Add<LEDCurrentColor>("LEDColor");
-        var channel = new BinderData.LED(0);
+        var channel = new BinderData.LED(1);
         Host.Frame();
-        var led = cm.currentRobot.GetComponent<RGB_LED>();
-        led.Bind(0);
+        var led = cm.currentRobot.GetComponentInChildren<RGB_LED>();
         var seen = new List<string>();
         foreach (var rgb in new[] { new[] { 255, 0, 0 }, new[] { 0, 0, 0 }, new[] { 255, 255, 0 }, new[] { 1, 2, 3 } })
         {
