@@ -133,7 +133,7 @@ namespace UnityEngine
         public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return PasswordField(position, password, maskChar, -1, style); }
         public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return DoTextField(position, password, maxLength, style, maskChar == '\0' ? '*' : maskChar); }
 
-        // A MouseDown inside gives it keyboard focus; then KeyDown characters append and Backspace deletes.
+        // Pressing it (a MouseDown inside, as Click takes it) gives it keyboard focus; then KeyDown characters append and Backspace deletes.
         static string DoTextField(Rect position, string text, int maxLength, GUIStyle style, char mask)
         {
             text = text ?? "";
@@ -141,36 +141,20 @@ namespace UnityEngine
             string name = s_NextControlName;
             s_NextControlName = "";
             Event e = Event.current;
-            switch (e.GetTypeForControl(id))
+            Click(position, id);
+            if (GUIUtility.hotControl == id) GUIUtility.keyboardControl = id;
+            if (e.GetTypeForControl(id) == EventType.KeyDown && GUIUtility.keyboardControl == id)
             {
-                case EventType.MouseDown:
-                    if (position.Contains(e.mousePosition))
-                    {
-                        GUIUtility.hotControl = id;
-                        GUIUtility.keyboardControl = id;
-                        e.Use();
-                    }
-                    break;
-                case EventType.MouseUp:
-                    if (GUIUtility.hotControl == id)
-                    {
-                        GUIUtility.hotControl = 0;
-                        e.Use();
-                    }
-                    break;
-                case EventType.KeyDown:
-                    if (GUIUtility.keyboardControl != id) break;
-                    if (e.keyCode == KeyCode.Backspace || e.character == '\b')
-                    {
-                        if (text.Length > 0) text = text.Substring(0, text.Length - 1);
-                        e.Use();
-                    }
-                    else if (e.character != '\0' && !char.IsControl(e.character))
-                    {
-                        if (maxLength < 0 || text.Length < maxLength) text += e.character;
-                        e.Use();
-                    }
-                    break;
+                if (e.keyCode == KeyCode.Backspace || e.character == '\b')
+                {
+                    if (text.Length > 0) text = text.Substring(0, text.Length - 1);
+                    e.Use();
+                }
+                else if (e.character != '\0' && !char.IsControl(e.character))
+                {
+                    if (maxLength < 0 || text.Length < maxLength) text += e.character;
+                    e.Use();
+                }
             }
             string shown = mask == '\0' ? text : new string(mask, text.Length);
             Log(mask == '\0' ? "TextField" : "PasswordField", position, GUIContent.Temp(shown), style, GUIUtility.keyboardControl == id, name);
