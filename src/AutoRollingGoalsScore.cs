@@ -30,13 +30,15 @@ public class AutoRollingGoalsScore : MonoBehaviour {
 		centerGoalBlue.GetComponent<AutoRollingGoals>().ballIn += ballInCenterBlue;
 		centerGoalBlue.GetComponent<AutoRollingGoals>().ballOut += ballOutCenterBlue;
 
-		// If a centre goal is also in these lists, a ball in it scores 60 plus 30.
+		// Centre goals register in these lists too; they score only their 60 above.
 		foreach (Transform goal in goalItemsR) {
+			if (goal == centerGoalRed || goal == centerGoalBlue) continue;
 			goal.GetComponent<AutoRollingGoals>().ballIn += ballInR;
 			goal.GetComponent<AutoRollingGoals>().ballOut += ballOutR;
 		}
 
 		foreach (Transform goal in goalItemsB) {
+			if (goal == centerGoalRed || goal == centerGoalBlue) continue;
 			goal.GetComponent<AutoRollingGoals>().ballIn += ballInB;
 			goal.GetComponent<AutoRollingGoals>().ballOut += ballOutB;
 		}

@@ -365,9 +365,9 @@ public class BlockPartyCS2NGame : MonoBehaviour
 						matchDuration -= touchPenalty;
 					RobotInfo.current = RobotInfo.List.Lookup(selectedRobot);
 					LevelInfo.currentStartingPoint = LevelInfo.current.startpoints.Lookup(selectedStartPoint);
-					// Held blocks are destroyed only on a free switch. After a penalised move they
-					// are kept.
-					if (canProceed)
+					// Held blocks are destroyed on a penalised move, so they are not carried to the
+					// new start point.
+					if (!canProceed)
 					{
 						var heldObjects = robot.FindComponentsInDescendents<IHoldObject>();
 						foreach (var heldObject in heldObjects.SelectMany(g => g.Held))

@@ -176,12 +176,12 @@ public static class GUI2 {
                 {
                     GUIUtility.hotControl = 0;
                     Event.current.Use();
-                }
-                // Fires only on release over the bounds with hover still true, so dragging off the
-                // button before release cancels the click.
-                if (hover && bounds.Contains(Event.current.mousePosition))
-                {
-                    return true;
+                    // Fires only on release over the bounds after this button's own press, so
+                    // dragging off the button before release cancels the click.
+                    if (hover && bounds.Contains(Event.current.mousePosition))
+                    {
+                        return true;
+                    }
                 }
                 break;
         }
@@ -226,10 +226,10 @@ public static class GUI2 {
                 {
                     GUIUtility.hotControl = 0;
                     Event.current.Use();
-                }
-                if (hover && bounds.Contains(Event.current.mousePosition))
-                {
-                    return !value;
+                    if (hover && bounds.Contains(Event.current.mousePosition))
+                    {
+                        return !value;
+                    }
                 }
                 break;
         }

@@ -31,7 +31,7 @@ public class HoldObject : MonoBehaviour, ComponentPuppet, ComponentSerializer, I
     Dictionary<Rigidbody, int> contained = new Dictionary<Rigidbody, int>();
 
     private bool puppetGripped;
-    private int[] puppetObj;
+    private int[] puppetObj = new int[0];
 
     private bool once = false;
 
@@ -102,9 +102,8 @@ public class HoldObject : MonoBehaviour, ComponentPuppet, ComponentSerializer, I
 
     public bool IsAccepting()
     {
-        // Still able to take another object: closed, not yet gripped (Hold refuses then) and at
-        // least one free slot.
-        return IsClosed() && !gripped && holding.Any(h => !h);
+        // Still able to take another object: closed and at least one free slot.
+        return IsClosed() && holding.Any(h => !h);
     }
 
     public IEnumerable<Rigidbody> Held { get { return holding.Where(h => h); } }
@@ -138,12 +137,6 @@ public class HoldObject : MonoBehaviour, ComponentPuppet, ComponentSerializer, I
             }
             int freeSlot = Array.FindIndex(holding, h => h == null);
             if (freeSlot < 0)
-            {
-                return false;
-            }
-            // Checked after the slot search, so a second Hold in the same closing pass is refused
-            // once the first succeeds.
-            if (gripped)
             {
                 return false;
             }

@@ -39,6 +39,7 @@ public class Intake : MonoBehaviour, IHoldObject, ComponentPuppet, ComponentSeri
     public void PutData(object data)
     {
         Hashtable puppetData = (Hashtable)data;
+        this.treadOffset = (float)puppetData["trOff"];
         foreach(var h in this.holding)
         {
             if(h!=null)

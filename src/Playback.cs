@@ -56,6 +56,8 @@ public class Playback : MonoBehaviour
 		if (isPlayback)
 		{
 			StopCoroutine("PlayRecording");
+			// A stopped coroutine's finally block does not run, so the flag is cleared here.
+			isPlayback = false;
 			playback = false;
 		}
 	}

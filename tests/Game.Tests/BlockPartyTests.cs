@@ -197,7 +197,7 @@ public class BlockPartyTests
     public void SwitchRespawnsTheChosenRobotAtTheChosenStartPoint()
     {
         Match();
-        var kept = Held();
+        var lost = Held();
         Click("switchBtnStyle");
         Assert.True(World.Shows("TUMBLER"));
         Assert.True(ScreenLog.Entries.Single(e => e.text == "TUMBLER ARM").on);
@@ -207,7 +207,7 @@ public class BlockPartyTests
         Click("switchButtonStyle");
         Assert.Equal("1:49", Label("timerStyle"));
         Assert.Equal(At("BlueStart"), Robot.position);
-        var lost = Held();
+        var kept = Held();
         Click("switchBtnStyle");
         Assert.False(World.Shows(Penalty));
         Click("TUMBLER");

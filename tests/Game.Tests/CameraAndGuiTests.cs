@@ -140,9 +140,11 @@ public class CameraAndGuiTests
         }
     }
 
-    static void Press(string key, Vector2 up)
+    static Vector2 At(string key) { return ScreenLog.Find(key).rect.center; }
+
+    static void Press(Vector2 down, Vector2 up)
     {
-        GUIRunner.Enqueue(new Event { type = EventType.MouseDown, mousePosition = ScreenLog.Find(key).rect.center });
+        GUIRunner.Enqueue(new Event { type = EventType.MouseDown, mousePosition = down });
         GUIRunner.Enqueue(new Event { type = EventType.MouseUp, mousePosition = up });
         Host.Frame();
     }
@@ -154,11 +156,15 @@ public class CameraAndGuiTests
         var g = World.Add<Controls>("g");
         Host.Frame();
         foreach (var k in new[] { "btn", "tog", "lbtn", "ltog" })
-            Press(k, new Vector2(790, 590));
+        {
+            Press(At(k), new Vector2(790, 590));
+            Press(new Vector2(790, 590), At(k));
+        }
+        Press(new Vector2(790, 590), At("pick"));
         Assert.Equal(0, g.clicks + g.layoutClicks);
-        Assert.False(g.tog || g.ltog);
+        Assert.False(g.tog || g.ltog || World.Shows("b"));
         foreach (var k in new[] { "btn", "tog", "lbtn", "ltog" })
-            Press(k, ScreenLog.Find(k).rect.center);
+            Press(At(k), At(k));
         Assert.Equal(2, g.clicks + g.layoutClicks);
         Assert.True(g.tog && g.ltog);
         Host.Click("pick");

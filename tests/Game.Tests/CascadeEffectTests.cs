@@ -13,7 +13,7 @@ public class CascadeEffectTests
 
     static Vector3 Goal(int i) { return new Vector3(i % 4 * 2 - 3, 0, i < 4 ? 3 : -3); }
 
-    // Goals 0-2 (red) and 4-6 (blue): a rolling body with an opening trigger; 3 and 7: the centre goals, kept out of arZ's lists.
+    // Goals 0-2 (red) and 4-6 (blue): a rolling body with an opening trigger; 3 and 7: the centre goals.
     void Match(int level, int point = 0, string robot = "Tumbler Arm")
     {
         World.Reset();
@@ -35,7 +35,7 @@ public class CascadeEffectTests
             box.size = Vector3.one * 0.3f;
             var auto = opening.AddComponent<AutoRollingGoals>();
             auto.teamColor = red ? AutoRollingGoals.TeamColor.red : AutoRollingGoals.TeamColor.blue;
-            if (!centre) auto.args = arZ;
+            auto.args = arZ;
             rolling[i] = opening.AddComponent<RollingGoal>();
             if (centre) rolling[i].pointsPerBall = 60;
             opening.SetActive(true);

@@ -127,7 +127,7 @@ public class FieldTests
     }
 
     [Fact]
-    public void AutoLoadZoneHandsABlockToAGripperClosingInsideItAndNoneToAClosedOne()
+    public void AutoLoadZoneHandsOneBlockToAClosedGripperInsideIt()
     {
         World.Reset();
         RobotInfo.current = RobotInfo.List.Lookup("Tumbler Arm");
@@ -137,13 +137,10 @@ public class FieldTests
         RobotCControl.RunProgram();
         Arm(100, 15);
         Arm(0, 5);
+        Assert.Empty(Object.FindObjectsOfType(typeof(HeldObject)));
         var robot = cm.currentRobot;
         robot.transform.position = new Vector3(1, 0, 0);
         Host.Frames(3);
-        Assert.Empty(Object.FindObjectsOfType(typeof(HeldObject)));
-        Arm(-100, 15);
-        Arm(0, 5);
-        Arm(100, 12);
         var gripper = robot.GetComponentInChildren<HoldObject>();
         var held = gripper.Held.Single();
         Assert.Equal("Block(Clone)", held.name);

@@ -238,10 +238,12 @@ public class MechanismTests
         hold.holding = new Rigidbody[2];
         r.SetActive(true);
         var ball = World.Ball(new Vector3(.05f, .2f, .35f));
+        var second = World.Ball(new Vector3(-.08f, .2f, .3f), "second");
         World.Ball(new Vector3(0, .2f, .3f), "block").tag = "Untagged";
+        Assert.True(hold.HasData());
         Run(claw, 1);
         Host.Frames(40);
-        Assert.Equal(new[] { ball }, hold.Held);
+        Assert.Equal(new[] { ball, second }, hold.Held);
         Assert.Equal(hold.transform, ball.GetComponent<HeldObject>().owner);
         Near(hold.transform.position, ball.position);
         Assert.InRange(claw.Position, .6f, .7f);

@@ -57,6 +57,10 @@ public class ReplayTests
         play.playback = false;
         Host.Seconds(2);
         Assert.Equal(0, Joint(copy, "rightMotor"), 1);
+        play.playback = true;
+        Host.Seconds(2);
+        Assert.False(play.playback);
+        Assert.Equal(72, Joint(copy, "rightMotor"), 0);
         File.Delete(file);
     }
 
@@ -78,7 +82,8 @@ public class ReplayTests
         Assert.False(serializer.HasData());
         intake.Hold(ball);
         Assert.Equal(new[] { 7, -1 }, ((Hashtable)serializer.GetData()["intake:Intake"])["objId"]);
-        intake.PutData(new Hashtable { { "objId", new[] { -1, 7 } } });
+        intake.PutData(new Hashtable { { "objId", new[] { -1, 7 } }, { "trOff", .5f } });
         Assert.Equal(ball, intake.holding[1]);
+        Assert.Equal(.5f, ((Hashtable)serializer.GetData()["intake:Intake"])["trOff"]);
     }
 }
