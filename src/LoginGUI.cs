@@ -291,7 +291,7 @@ public class LoginGUI : MonoBehaviour
         {
             Session.current.SendAchievements(new AchievementRef[] { new AchievementRef(debugAch) });
         }
-        if (GUILayout.Button("Remove Achievement"))
+        if (GUILayout.Button("Remove Achievement") && Session.current is LocalSession)
         {
             ((LocalSession)Session.current).DeleteAchievement(new AchievementRef(debugAch));
         }
@@ -311,7 +311,7 @@ public class LoginGUI : MonoBehaviour
             debugAchList = new List<Achievement>(Session.current.GetAchievements());
             debugMessage = debugAchList.ConvertAll(ach => (ach.passed ? "Passed: " : "Unpassed: ") + ach.name + " [" + ach.slug + "]").ToArray();
         }
-        if (GUILayout.Button("Reset Achievements"))
+        if (GUILayout.Button("Reset Achievements") && Session.current is CS2N)
         {
             ((CS2N)Session.current).DeleteAchievements();
         }

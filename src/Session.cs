@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Text;
@@ -21,7 +22,7 @@ public abstract class ILocalSession : Session {
         achievementInfo = achievementInfo.OrderByDescending(ach => ach.slug).ToArray();
     }
     protected abstract void SendAchievementsImpl(params AchievementRef[] achievements);
-    private Achievement[] achievementInfo;
+    private Achievement[] achievementInfo = new Achievement[0];
 
     public override void SendAchievements(params AchievementRef[] achievements) {
         var checks = Array.ConvertAll(achievements, a => CheckAchievement(a));
@@ -160,6 +161,7 @@ public class LocalSession : ILocalSession {
                 syncStore();
             } catch (Exception ex) {
                 Debug.LogError("Error when saving new user: " + ex);
+                root.Remove(new_user);
                 return LoginResult.ERROR_NO_ACCESS;
             }
 
@@ -415,16 +417,16 @@ public class CS2N : ILocalSession {
     public Coroutine GetCompetitionScore(string competitionID, Action<float?> callback, Action<string> errorHandler = null) {
         return Scheduler.startCoroutine(MakeAuthorizedRequest(getScoreUrl, "competition="+competitionID, response => {
             if (!String.IsNullOrEmpty(response)) {
-                XmlDocument doc = new XmlDocument();
-                doc.XmlResolver = null;
-                doc.LoadXml(response);
-                Debug.Log(response);
                 try {
+                    XmlDocument doc = new XmlDocument();
+                    doc.XmlResolver = null;
+                    doc.LoadXml(response);
+                    Debug.Log(response);
                     var scoreString = doc.SelectSingleNode("score").InnerText;
                     if (String.IsNullOrEmpty(scoreString)) {
                         callback(null);
                     } else {
-                        callback(float.Parse(scoreString));
+                        callback(float.Parse(scoreString, CultureInfo.InvariantCulture));
                     }
                 } catch (Exception ex) {
                     Debug.LogWarning("Error parsing score: " + ex.ToString());
@@ -448,7 +450,7 @@ public class CS2N : ILocalSession {
     }
 
     public Coroutine SendCompetitionScore(string competitionID, float score, Action<float> scoreCallback = null, Action<string> errorHandler = null) {
-        return Scheduler.startCoroutine(MakeAuthorizedRequest(updateScoreUrl, "competition=" + competitionID + "&score=" + score, response => {
+        return Scheduler.startCoroutine(MakeAuthorizedRequest(updateScoreUrl, "competition=" + competitionID + "&score=" + score.ToString(CultureInfo.InvariantCulture), response => {
             if (!String.IsNullOrEmpty(response)) {
                 if (scoreCallback == null) {
                     return;
@@ -458,7 +460,7 @@ public class CS2N : ILocalSession {
                     doc.XmlResolver = null;
                     doc.LoadXml(response);
                     Debug.Log(response);
-                    scoreCallback(float.Parse(doc.SelectSingleNode("score").InnerText));
+                    scoreCallback(float.Parse(doc.SelectSingleNode("score").InnerText, CultureInfo.InvariantCulture));
                 } catch (Exception ex) {
                     Debug.LogWarning("Error parsing score: " + ex.ToString());
                 }
@@ -541,11 +543,9 @@ public class CS2N : ILocalSession {
         builder.Append("</checkpoint></checkpoints>");
         Scheduler.startCoroutine(MakeAuthorizedRequest(updateAchievementsUrl, "checkpoints=" + OAuth.Manager.UrlEncode(builder.ToString()), xml => {
             if (!String.IsNullOrEmpty(xml)) {
+                // parseAchievementsXML returns only the badges it has just added locally.
                 foreach (AchievementRef badge in parseAchievementsXML(xml)) {
-                    if (!this.CheckAchievement(badge)) {
-                        this.achievements.Add(badge);
-                        this.OnAchievementEarned(badge.DeRef());
-                    }
+                    this.OnAchievementEarned(badge.DeRef());
                 }
             }
             this.Refresh();
@@ -554,6 +554,7 @@ public class CS2N : ILocalSession {
 
     public void DeleteAchievements() {
         Scheduler.startCoroutine(MakeAuthorizedRequest(deleteAchievementsUrl, null, _ => {
+            this.achievements.Clear();
             this.Refresh();
         }));
     }

@@ -173,18 +173,18 @@ public static class CS2NService
                 www.text = "<content_id>" + contentIds[name] + "</content_id>";
                 break;
             case "/api/get_user_competition_score.xml":
-                www.text = "<score>" + (user.scores.TryGetValue(competition, out score) ? score.ToString() : "") + "</score>";
+                www.text = "<score>" + (user.scores.TryGetValue(competition, out score) ? score.ToString(CultureInfo.InvariantCulture) : "") + "</score>";
                 break;
             case "/api/update_user_competition_score.xml":
                 float sent;
-                if (competition == "" || !float.TryParse(Get(form, "score"), NumberStyles.Float, CultureInfo.CurrentCulture, out sent))
+                if (competition == "" || !float.TryParse(Get(form, "score"), NumberStyles.Float, CultureInfo.InvariantCulture, out sent))
                 {
                     www.error = badRequest;
                     break;
                 }
                 if (!user.scores.TryGetValue(competition, out score) || sent > score)
                     user.scores[competition] = score = sent;
-                www.text = "<score>" + score + "</score>";
+                www.text = "<score>" + score.ToString(CultureInfo.InvariantCulture) + "</score>";
                 break;
             case "/api/get_latest_content_download_version.xml":
                 www.text = "<downloads>" + string.Concat(downloads.Select(d => "<download><id>" + Escape(d.Key) + "</id><version>" + Escape(d.Value[0]) + "</version></download>").ToArray()) + "</downloads>";

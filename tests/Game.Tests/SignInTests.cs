@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -219,17 +220,28 @@ public class SignInTests : IDisposable
         float? score = null, sent = null;
         string version = null, url = null;
         var time = DateTime.MinValue;
+        var earned = new List<string>();
+        cs.AchievementEarned += a => earned.Add(a.slug.Substring(7));
+        CS2NService.AddMilestone("ada", "RVW-TT-1-CE-3");
         Earn("1-CE-2");
+        // A decimal-comma culture on the player's machine: scores still go and come back as 20.5.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         cs.GetCompetitionScore("c1", f => score = f);
-        cs.SendCompetitionScore("c1", 20, f => sent = f);
+        cs.SendCompetitionScore("c1", 20.5f, f => sent = f);
         cs.ListVersions(d => version = d.Single().version);
         cs.GetDownloadUrl(new CS2N.Download { id = "7" }, u => url = u);
         cs.GetCS2NTime(t => time = t);
         Host.Frames(3);
+        CultureInfo.CurrentCulture = culture;
         Assert.Contains("RVW-TT-1-CE-2", CS2NService.Milestones("ada"));
-        Assert.Equal(new float?[] { 12.5f, 20, 20 }, new[] { score, sent, CS2NService.Score("ada", "c1") });
+        Assert.Equal(new[] { "1-CE-2", "1-CE-3" }, earned);
+        Assert.Equal(new float?[] { 12.5f, 20.5f, 20.5f }, new[] { score, sent, CS2NService.Score("ada", "c1") });
         Assert.Equal("1.2.0 http://dl.example/rvw.zip", version + " " + url);
         Assert.InRange((DateTime.Now - time).TotalSeconds, 0, 60);
+        cs.DeleteAchievements();
+        Host.Seconds(1);
+        Assert.False(cs.CheckAchievement(R("1-CE-1")));
     }
 
     static BadgeNotifier Badges()
