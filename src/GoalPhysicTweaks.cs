@@ -18,9 +18,9 @@ public class GoalPhysicTweaks : MonoBehaviour {
 		Collider[] colliders = transform.FindComponentsInDescendents<Collider>().Where((c) => { return !c.isTrigger; }).ToArray();
 		Bounds bounds = colliders.Select((r) => { return r.bounds; }).Encapsulate();
 		// Stored in local space because Rigidbody.centerOfMass is local.
-		Vector3 c = transform.InverseTransformPoint(bounds.center);
+		Vector3 center = transform.InverseTransformPoint(bounds.center);
 
-		centerOfMass = c;
+		centerOfMass = center;
 
 	}
 
@@ -34,7 +34,7 @@ public class GoalPhysicTweaks : MonoBehaviour {
 			Gizmos.color = Color.yellow;
 			// While playing, the rigidbody's live value is shown; in edit mode the stored field
 			// is.
-			Gizmos.DrawCube(transform.position + transform.TransformDirection(Application.isPlaying ? rigidbody.centerOfMass : centerOfMass), Vector3.one * 0.02f);
+			Gizmos.DrawCube(transform.TransformPoint(Application.isPlaying ? rigidbody.centerOfMass : centerOfMass), Vector3.one * 0.02f);
 		}
 	}
 }

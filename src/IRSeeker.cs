@@ -94,7 +94,7 @@ public class IRSeeker : RobotSensor
 	{
 		foreach(var hit in seenBeacons) {
 			Gizmos.color = Color.Lerp(Color.magenta, Color.blue, Vector3.Distance(hit.ElementAt(0), hit.ElementAt(1)) / maxDistance);
-			Gizmos.DrawRay(hit.ElementAt(0), hit.ElementAt(1));
+			Gizmos.DrawLine(hit.ElementAt(0), hit.ElementAt(1));
 		}
 		foreach(var occlusion in occlusions) {
 			Gizmos.color = Color.grey;

@@ -62,6 +62,7 @@ public class LevelInfo : NamedEntity
             {
                 type = other.type;
                 name = other.name;
+                desc = other.desc;
                 location = new Serialization.Vector2(other.location);
             }
             #endregion

@@ -146,6 +146,10 @@ public class RobotPreview : MonoBehaviour
 			// Dragging keeps pushing the autorotate timer back, so rotation never starts mid-drag.
 			hoverTime = Time.time;
 		}
+		else if (rect.Contains(GUIUtility2.ScreenToGUIPoint(Input.mousePosition)))
+		{
+			hoverTime = Time.time;
+		}
 		else if (Time.time > hoverTime + hoverDelay)
 		{
 			previewCamera.x += Time.deltaTime * rotationSpeed;
@@ -155,10 +159,6 @@ public class RobotPreview : MonoBehaviour
 			// Called directly because the camera component may be disabled while the mouse is
 			// outside the preview.
 			previewCamera.LateUpdate();
-		}
-		else if (rect.Contains(GUIUtility2.ScreenToGUIPoint(Input.mousePosition)))
-		{
-			hoverTime = Time.time;
 		}
     }
 
