@@ -9,6 +9,32 @@ using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
 
+public abstract class Session {
+
+    /// <summary>
+    /// The signed-in user's session. Logged out (a NullSession) until a login replaces it.
+    /// </summary>
+    public static Session current = new NullSession();
+
+    public event Action<Achievement> AchievementEarned;
+
+    protected void OnAchievementEarned(Achievement a) {
+        var handler = AchievementEarned;
+        if (handler != null) {
+            handler(a);
+        }
+    }
+
+    public abstract void Login(string username, string password, Action<LoginResult> callback);
+    public abstract bool IsOnline();
+    public abstract string GetUserName();
+    public abstract string GetUserFullName();
+    public abstract bool CheckAchievement(AchievementRef achievement);
+    public abstract void SendAchievements(params AchievementRef[] achievements);
+    public abstract Achievement GetAchievementInfo(string slug);
+    public abstract HashSet<Achievement> GetAchievements();
+}
+
 public abstract class ILocalSession : Session {
     
     protected ILocalSession() {
@@ -71,8 +97,8 @@ public class GuestSession : ILocalSession {
         callback(LoginResult.SUCCESS);
     }
 
-    public override bool CheckAchievement(AchievementRef achievement_name) {
-        return achievements.Contains(achievement_name);
+    public override bool CheckAchievement(AchievementRef achievement) {
+        return achievements.Contains(achievement);
     }
 
     public override bool IsOnline() {
@@ -182,27 +208,27 @@ public class LocalSession : ILocalSession {
             return;
         }
 
-        var new_user = root.Lookup(username);
+        var found_user = root.Lookup(username);
 
-        if (new_user == null) {
+        if (found_user == null) {
             callback(LoginResult.ERROR_SEARCH);
             return;
         }
 
-        string new_pass = new_user.password;
+        string stored_hash = found_user.password;
         string pass_hash = getPasswordHash(password);
 
-        if (!new_pass.Equals(pass_hash)) {
+        if (!stored_hash.Equals(pass_hash)) {
             callback(LoginResult.ERROR_SEARCH);
             return;
         }
 
-        user = new_user;
+        user = found_user;
         callback(LoginResult.SUCCESS);
     }
 
-    public override bool CheckAchievement(AchievementRef achievement_name) {
-        return user.achievements.Contains(achievement_name);
+    public override bool CheckAchievement(AchievementRef achievement) {
+        return user.achievements.Contains(achievement);
     }
 
     protected override void SendAchievementsImpl(params AchievementRef[] achs) {
@@ -210,8 +236,8 @@ public class LocalSession : ILocalSession {
         syncStore();
     }
 
-    public void DeleteAchievement(AchievementRef achievement_name) {
-        user.achievements.Remove(achievement_name);
+    public void DeleteAchievement(AchievementRef achievement) {
+        user.achievements.Remove(achievement);
         syncStore();
     }
 
@@ -488,8 +514,8 @@ public class CS2N : ILocalSession {
         Application.OpenURL("https://www.cs2n.org/competitions/" + competitionID + "/submission/edit");
     }
 
-    public override bool CheckAchievement(AchievementRef slug) {
-        return achievements.Contains(slug);
+    public override bool CheckAchievement(AchievementRef achievement) {
+        return achievements.Contains(achievement);
     }
 
     private List<AchievementRef> parseAchievementsXML(string xml) {
