@@ -73,7 +73,7 @@ public class BlockPartyCS2NGame : MonoBehaviour
 	{
 		var running = RobotCControl.state == TEmulatorState.Running;
 		// Sticky flag: set once the program has run with the robot off its starting point, and
-		// cleared only by a switch.
+		// cleared only by a switch or a warp.
 		wasRunning |= running && !GameObject.Find(LevelInfo.currentStartingPoint.name).GetComponent<RobotDetector>().HasRobotCollision();
 		if (Input.GetJoystickNames().Length > 0)
 		{
@@ -131,7 +131,7 @@ public class BlockPartyCS2NGame : MonoBehaviour
 				score += (int)((blueGoalTotal-blueGoalCounts[0]*goalPoints[0]) * 0.5f);
 	
 			// Endgame scoring covers the last 30 seconds of the remaining time.
-			if (matchTime < 30)
+			if (matchTime < endgameDuration)
 			{
 				redFlag.enabled = blueFlag.enabled = true;
 				int redFlagScore = 0;
@@ -282,11 +282,10 @@ public class BlockPartyCS2NGame : MonoBehaviour
 		GUI.Label(scoreRect, score.ToString(), scoreStyle);
 		// Adds two frames so the display does not show one second less than the time left.
 		float time = matchTime+2 * Time.deltaTime;
-		// The names are swapped: seconds holds minutes and minutes holds seconds. The format still
-		// prints m:ss, for example 95 gives 1:35.
-		int seconds = Mathf.FloorToInt(time / 60);
-		int minutes = Mathf.FloorToInt(time % 60);
-		GUI.Label(timerRect, string.Format("{0}:{1:D2}", seconds, minutes), timerStyle);
+		// Prints m:ss, for example 95 gives 1:35.
+		int minutes = Mathf.FloorToInt(time / 60);
+		int seconds = Mathf.FloorToInt(time % 60);
+		GUI.Label(timerRect, string.Format("{0}:{1:D2}", minutes, seconds), timerStyle);
 		GUI.EndGroup();
 		GUI.Label(framesPerSecondRect, string.Format("FRAMERATE: {0:F2}", 1.0F / Time.smoothDeltaTime), framesPerSecondStyle);
 		

@@ -36,12 +36,12 @@ public abstract class DifferentialSensor : RobotSensor
 
 	protected override void RunSensor()
     {
-        float new_enc = this.new_enc;
+        float old_enc = this.new_enc;
 
         this.new_enc = GetAbsoluteMeasurement();
 
         // Angular readings use DeltaAngle so going from 359 to 1 degree counts as +2, not -358.
-        float delta = isAngular ? Mathf.DeltaAngle(new_enc, this.new_enc) : this.new_enc - new_enc;
+        float delta = isAngular ? Mathf.DeltaAngle(old_enc, this.new_enc) : this.new_enc - old_enc;
 
         accum += delta;
 
@@ -53,7 +53,7 @@ public abstract class DifferentialSensor : RobotSensor
             // reports 4 steps, leaving -0.03 carried forward.
             accum -= curPosition/(scale*hardwareScale);
         }
-        // The rate is the filtered per-frame step count.
+        // The rate is the steps of the last 0.05 s, per second.
         filter.push(curPosition);
         ((BinderData.DifferentialSensor)Handler).Rate.Value = Mathf.RoundToInt((float)filter.get());
     }

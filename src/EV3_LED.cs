@@ -13,8 +13,8 @@ public class EV3_LED : MonoBehaviour
     private int colorType = 1;
     private Color orange = new Color(1, 0.501f, 0, 1);
     private bool startedRunning = false;
-    private bool pulseFactor = false;
-    private bool flashFactor = false;
+    private bool pulsing = false;
+    private bool flashing = false;
     public MeshRenderer ledRenderer;
 
 
@@ -64,34 +64,34 @@ public class EV3_LED : MonoBehaviour
             case 4:
                 // The flag keeps one blink coroutine at a time; it is cleared when the cycle ends,
                 // and the next Update starts another cycle, so the light keeps blinking.
-                if (flashFactor == false)
+                if (flashing == false)
                     StartCoroutine(FlashColor(Color.green));
-                flashFactor = true;
+                flashing = true;
                 break;
             case 5:
-                if (flashFactor == false)
+                if (flashing == false)
                     StartCoroutine(FlashColor(Color.red));
-                flashFactor = true;
+                flashing = true;
                 break;
             case 6:
-                if (flashFactor == false)
+                if (flashing == false)
                     StartCoroutine(FlashColor(orange));
-                flashFactor = true;
+                flashing = true;
                 break;
             case 7:
-                if (pulseFactor == false)
+                if (pulsing == false)
                     StartCoroutine(PulseColor(Color.green));
-                pulseFactor = true;
+                pulsing = true;
                 break;
             case 8:
-                if (pulseFactor == false)
+                if (pulsing == false)
                     StartCoroutine(PulseColor(Color.red));
-                pulseFactor = true;
+                pulsing = true;
                 break;
             case 9:
-                if (pulseFactor == false)
+                if (pulsing == false)
                     StartCoroutine(PulseColor(orange));
-                pulseFactor = true;
+                pulsing = true;
                 break;
         }
     }
@@ -105,7 +105,7 @@ public class EV3_LED : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         ledRenderer.materials[0].color = Color.grey;
         yield return new WaitForSeconds(0.3f);
-        flashFactor = false;
+        flashing = false;
     }
 
     /// <summary>
@@ -122,6 +122,6 @@ public class EV3_LED : MonoBehaviour
         ledRenderer.materials[0].color = Color.grey;
         yield return new WaitForSeconds(0.5f);
 
-        pulseFactor = false;
+        pulsing = false;
     }
 }

@@ -13,9 +13,9 @@ public class FixedHooksHang : RobotDevice
 	
 	void FixedUpdate()
 	{
-		var below = from kvp in contained where kvp.Value select kvp.Key;
+		var locked = from kvp in contained where kvp.Value select kvp.Key;
 		// If any locked hang bars are above the robot, align the robot to those bars.
-		var upwards = below.Where(c => c.transform.position.y > this.transform.position.y);
+		var upwards = locked.Where(c => c.transform.position.y > this.transform.position.y);
 		if(upwards.Any()) {
 			// The bar rotations are averaged so that two bars at slightly different angles give
 			// one target orientation.

@@ -100,8 +100,8 @@ public static class GUI2 {
                 // While the pointer is over the window this control holds hotControl to block
                 // clicks behind it; it is released inside so the grid can receive input, then
                 // taken back.
-                bool useGUILayout = (GUIUtility.hotControl == myCID);
-                if (useGUILayout)
+                bool hadHotControl = (GUIUtility.hotControl == myCID);
+                if (hadHotControl)
                     GUIUtility.hotControl = 0;
                 data.windowScroll = GUILayout.BeginScrollView(data.windowScroll);
                 bool isMouseUpEvent = Event.current.type == EventType.MouseUp;
@@ -115,7 +115,7 @@ public static class GUI2 {
                 if (isMouseUpEvent && Event.current.type == EventType.Used)
                     data.isClickedComboButton = false;
                 GUILayout.EndScrollView();
-                if (useGUILayout && GUIUtility.hotControl == 0)
+                if (hadHotControl && GUIUtility.hotControl == 0)
                     GUIUtility.hotControl = myCID;
 
             }, GUIContent.none, boxStyle);
@@ -152,9 +152,9 @@ public static class GUI2 {
 
         // The control ID is seeded from the rect's hash, so two buttons with identical bounds
         // share an ID.
-        int hash = GUIUtility.GetControlID(bounds.GetHashCode(), FocusType.Passive);
+        int controlID = GUIUtility.GetControlID(bounds.GetHashCode(), FocusType.Passive);
         bool hover = bounds.Contains(Event.current.mousePosition);
-        bool active = GUIUtility.hotControl == hash;
+        bool active = GUIUtility.hotControl == controlID;
         // Another control holding the mouse suppresses hover so only one control reacts to a drag.
         if (GUIUtility.hotControl != 0 && !active)
             hover = false;
@@ -162,17 +162,17 @@ public static class GUI2 {
         if (Event.current.type == EventType.Repaint)
             guiStyle.Draw(bounds, new GUIContent(caption), hover, active, false, false);
 
-        switch (Event.current.GetTypeForControl(hash))
+        switch (Event.current.GetTypeForControl(controlID))
         {
             case EventType.MouseDown:
                 if (hover)
                 {
-                    GUIUtility.hotControl = hash;
+                    GUIUtility.hotControl = controlID;
                     Event.current.Use();
                 }
                 break;
             case EventType.MouseUp:
-                if (GUIUtility.hotControl == hash)
+                if (GUIUtility.hotControl == controlID)
                 {
                     GUIUtility.hotControl = 0;
                     Event.current.Use();
@@ -203,26 +203,26 @@ public static class GUI2 {
 
         // Same seeding and press/release rules as Button; returns the flipped value only on a
         // completed click.
-        int hash = GUIUtility.GetControlID(bounds.GetHashCode(), FocusType.Passive);
+        int controlID = GUIUtility.GetControlID(bounds.GetHashCode(), FocusType.Passive);
         bool hover = bounds.Contains(Event.current.mousePosition);
-        bool active = GUIUtility.hotControl == hash;
+        bool active = GUIUtility.hotControl == controlID;
         if (GUIUtility.hotControl != 0 && !active)
             hover = false;
 
         if (Event.current.type == EventType.Repaint)
             guiStyle.Draw(bounds, new GUIContent(caption), hover, active, value, false);
 
-        switch (Event.current.GetTypeForControl(hash))
+        switch (Event.current.GetTypeForControl(controlID))
         {
             case EventType.MouseDown:
                 if (hover)
                 {
-                    GUIUtility.hotControl = hash;
+                    GUIUtility.hotControl = controlID;
                     Event.current.Use();
                 }
                 break;
             case EventType.MouseUp:
-                if (GUIUtility.hotControl == hash)
+                if (GUIUtility.hotControl == controlID)
                 {
                     GUIUtility.hotControl = 0;
                     Event.current.Use();
@@ -310,8 +310,8 @@ public static class GUI2 {
             Rect windowRect = GUILayout.Window(myCID, listRect,
             (id) => {
 
-                bool useGUILayout = (GUIUtility.hotControl == myCID);
-                if (useGUILayout)
+                bool hadHotControl = (GUIUtility.hotControl == myCID);
+                if (hadHotControl)
                     GUIUtility.hotControl = 0;
                 data.windowScroll = GUILayout.BeginScrollView(data.windowScroll);
                 GUILayout.BeginHorizontal();
@@ -331,7 +331,7 @@ public static class GUI2 {
                     data.isClickedComboButton = false;
                 GUILayout.EndHorizontal();
                 GUILayout.EndScrollView();
-                if (useGUILayout && GUIUtility.hotControl == 0)
+                if (hadHotControl && GUIUtility.hotControl == 0)
                     GUIUtility.hotControl = myCID;
 
             }, string.Empty, boxStyle);

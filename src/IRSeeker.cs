@@ -35,27 +35,27 @@ public class IRSeeker : RobotSensor
 		occlusions.Clear();
 		
 		// Look for IR emitters in range and inside the field of view.
-		var cams = GameObject.FindGameObjectsWithTag("IR Emitter");
-		foreach(var cam in cams) {
-			var distance = Vector3.Distance(cam.transform.position, transform.position);
+		var emitters = GameObject.FindGameObjectsWithTag("IR Emitter");
+		foreach(var emitter in emitters) {
+			var distance = Vector3.Distance(emitter.transform.position, transform.position);
 			if(distance > maxDistance)
 				continue;
-			var angle = VectorHelper.Angle(transform.forward, cam.transform.position - transform.position, Vector3.up);
+			var angle = VectorHelper.Angle(transform.forward, emitter.transform.position - transform.position, Vector3.up);
 			if(Mathf.Abs(angle) > fieldOfView/2f)
 				continue;
 
 			RaycastHit hit;
 			// The beacon counts as visible when nothing blocks the line, or when the only blocker
 			// is part of this sensor.
-			if(!Physics.Linecast(cam.transform.position, transform.position, out hit) || hit.collider.transform.IsChildOf(transform)) {
+			if(!Physics.Linecast(emitter.transform.position, transform.position, out hit) || hit.collider.transform.IsChildOf(transform)) {
 				// Visible
-				seenBeacons.Add(new Vector3[] { transform.position, cam.transform.position });
+				seenBeacons.Add(new Vector3[] { transform.position, emitter.transform.position });
 				// The strength falls off with the square of the distance and hits zero at maxDistance.
 				var baseStrength = Mathf.Lerp(1f, 0f, Math2.Square(distance / maxDistance));
 				for(var i = 0; i < numDirections; i++) {
 					// Sector centers run from -120+13.3 to +120-13.3 degrees; for example, sector
 					// 4 is at 0.
-					var posAngle = fieldOfView * (((float)i + 0.5f) / numDirections - 0.5f);
+					var posAngle = fieldOfView * ((i + 0.5f) / numDirections - 0.5f);
 					// Strength bleeds into sectors up to 60 degrees from the beacon. Each visible
 					// beacon overwrites the array, so the last one seen wins.
 					strength[i] = Mathf.Lerp(baseStrength, 0f, Mathf.Abs(posAngle - angle) / bleedAngle);
@@ -63,13 +63,13 @@ public class IRSeeker : RobotSensor
 			} else {
 				// Occluded. Occlusions are only kept for drawing when no beacon is visible,
 				// and then only the closest one.
-				occlusions.Add(new Vector3[] { hit.point, cam.transform.position });
+				occlusions.Add(new Vector3[] { hit.point, emitter.transform.position });
 			}
 		}
 		if(seenBeacons.Any())
 			occlusions.Clear();
 		else if(occlusions.Any()) {
-			var closest = occlusions.MinBy(hit => Vector3.Distance(hit.ElementAt(1), transform.position));
+			var closest = occlusions.MinBy(line => Vector3.Distance(line.ElementAt(1), transform.position));
 			occlusions.Clear();
 			occlusions.Add(closest);
 		}
@@ -92,9 +92,9 @@ public class IRSeeker : RobotSensor
 
 	void OnDrawGizmosSelected()
 	{
-		foreach(var hit in seenBeacons) {
-			Gizmos.color = Color.Lerp(Color.magenta, Color.blue, Vector3.Distance(hit.ElementAt(0), hit.ElementAt(1)) / maxDistance);
-			Gizmos.DrawLine(hit.ElementAt(0), hit.ElementAt(1));
+		foreach(var line in seenBeacons) {
+			Gizmos.color = Color.Lerp(Color.magenta, Color.blue, Vector3.Distance(line.ElementAt(0), line.ElementAt(1)) / maxDistance);
+			Gizmos.DrawLine(line.ElementAt(0), line.ElementAt(1));
 		}
 		foreach(var occlusion in occlusions) {
 			Gizmos.color = Color.grey;

@@ -42,7 +42,7 @@ public class Playback : MonoBehaviour
         }
 	}
 	
-	public void StartRecording ()
+	public void StartPlayback ()
 	{
 		if (!isPlayback)
 		{
@@ -51,7 +51,7 @@ public class Playback : MonoBehaviour
 		}
 	}
 	
-	public void StopRecording ()
+	public void StopPlayback ()
 	{
 		if (isPlayback)
 		{
@@ -65,8 +65,8 @@ public class Playback : MonoBehaviour
 	void Update ()
 	{
 		if (playback)
-			StartRecording();
+			StartPlayback();
 		else
-			StopRecording();
+			StopPlayback();
 	}
 }

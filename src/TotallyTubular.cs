@@ -297,37 +297,33 @@ public class TotallyTubular : MonoBehaviour {
 	}
 	
 	//auto for object prefabs on the field
-	int temp;
+	int raisedGoalPoints;
 	/// <summary>
 	/// Each goal in the list whose solid colliders all sit above y = 0.02 earns 30. For example, 2
 	/// raised goals give 60, and an empty list gives 0.
 	/// </summary>
 	int RollingGoalFloorRed() {
-		if (true) {
-			temp = 0;
-			foreach(Transform trans in redGoalsSingle) {
-				var colliders = trans.FindComponentsInDescendents<Collider>().Where(c => !c.isTrigger).ToArray();
-				if (colliders.Select(r => r.bounds).Encapsulate().min.y > 0.02){
-					temp++;
-				}
+		raisedGoalPoints = 0;
+		foreach(Transform trans in redGoalsSingle) {
+			var colliders = trans.FindComponentsInDescendents<Collider>().Where(c => !c.isTrigger).ToArray();
+			if (colliders.Select(r => r.bounds).Encapsulate().min.y > 0.02){
+				raisedGoalPoints++;
 			}
-		temp *= 30;
 		}
-		return temp;
+		raisedGoalPoints *= 30;
+		return raisedGoalPoints;
 	}
 	
 	int RollingGoalFloorBlue() {
-		if (true) {
-			temp = 0;
-			foreach(Transform trans in blueGoalsSingle) {
-				var colliders = trans.FindComponentsInDescendents<Collider>().Where(c => !c.isTrigger).ToArray();
-				if (colliders.Select(r => r.bounds).Encapsulate().min.y > 0.02){
-					temp++;
-				}
+		raisedGoalPoints = 0;
+		foreach(Transform trans in blueGoalsSingle) {
+			var colliders = trans.FindComponentsInDescendents<Collider>().Where(c => !c.isTrigger).ToArray();
+			if (colliders.Select(r => r.bounds).Encapsulate().min.y > 0.02){
+				raisedGoalPoints++;
 			}
-		temp *= 30;
 		}
-		return temp;
+		raisedGoalPoints *= 30;
+		return raisedGoalPoints;
 	}
 	
 	
@@ -391,10 +387,10 @@ public class TotallyTubular : MonoBehaviour {
 		
 		// Two frames are added before flooring so the display rounds up. For example, 59.99 with
 		// 0.016 s frames shows 1:00.
-		float timeAfterMatchFinished = matchTime + 2 * Time.deltaTime;
+		float displayTime = matchTime + 2 * Time.deltaTime;
 		
-		int timeMinutes = Mathf.FloorToInt(timeAfterMatchFinished / 60);
-		int timeSeconds = Mathf.FloorToInt(timeAfterMatchFinished % 60);
+		int timeMinutes = Mathf.FloorToInt(displayTime / 60);
+		int timeSeconds = Mathf.FloorToInt(displayTime % 60);
 		
 		// D2 pads the seconds, so 65 s shows as 1:05.
 		GUI.Label(timerRect, string.Format("{0}:{1:D2}", timeMinutes, timeSeconds), timerStyle);

@@ -8,14 +8,14 @@ public class TurnHandle : MonoBehaviour {
 	void FixedUpdate()
 	{
 		foreach(var obj in contained.Keys) {
-			var localRotation = obj.GetComponent<JointHelper>().LocalNeutralRotation;	
+			var targetRotation = obj.GetComponent<JointHelper>().LocalNeutralRotation;	
 			
-			localRotation = obj.transform.parent.rotation * localRotation;
+			targetRotation = obj.transform.parent.rotation * targetRotation;
 			// The handle is rotated about its hinge axis by the negated z angle of this turner, on
 			// top of its neutral pose.
-			localRotation *= Quaternion.AngleAxis(-transform.rotation.eulerAngles.z, obj.hingeJoint.axis);
+			targetRotation *= Quaternion.AngleAxis(-transform.rotation.eulerAngles.z, obj.hingeJoint.axis);
 			
-			obj.rotation = localRotation;
+			obj.rotation = targetRotation;
 		}
 	}
 	
