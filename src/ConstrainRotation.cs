@@ -10,8 +10,7 @@ public class ConstrainRotation : MonoBehaviour
         Quaternion q = GetComponent<JointHelper>().LocalNeutralRotation;
         // Keeps only the part of the rotation, measured from the neutral pose, that lies along the
         // hinge axis, and pins the position to neutral, so the body can only turn about the hinge.
-        Quaternion  d = q * VectorHelper.AlignedComponent(Quaternion.Inverse(q)*transform.localRotation, hingeJoint.axis);
-        transform.localRotation =  d;
+        transform.localRotation = q * VectorHelper.AlignedComponent(Quaternion.Inverse(q)*transform.localRotation, hingeJoint.axis);
         transform.localPosition = GetComponent<JointHelper>().LocalNeutralPosition;
     }
 }

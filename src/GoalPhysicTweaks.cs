@@ -18,9 +18,7 @@ public class GoalPhysicTweaks : MonoBehaviour {
 		Collider[] colliders = transform.FindComponentsInDescendents<Collider>().Where((c) => { return !c.isTrigger; }).ToArray();
 		Bounds bounds = colliders.Select((r) => { return r.bounds; }).Encapsulate();
 		// Stored in local space because Rigidbody.centerOfMass is local.
-		Vector3 center = transform.InverseTransformPoint(bounds.center);
-
-		centerOfMass = center;
+		centerOfMass = transform.InverseTransformPoint(bounds.center);
 
 	}
 

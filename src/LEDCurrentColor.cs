@@ -62,7 +62,7 @@ public class LEDCurrentColor : MonoBehaviour {
 		incomingColor = touchLED.ledRenderer.material.color.ToString();
 		
 		if(colorValue.ContainsKey(incomingColor)){
-			sendColor = (string) colorValue[incomingColor];
+			sendColor = colorValue[incomingColor];
 		}
 		else
 			sendColor = "Color not found in Dictionary";

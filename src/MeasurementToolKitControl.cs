@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Loads the MeasurementKitGUI(Toolkit) prefab into the scene if it is not there yet,
+/// Loads the MeasurementToolkit prefab (ToolkitPref) into the scene if it is not there yet,
 /// and passes it the goals to track, its on/off state and the terrain layer index.
 /// </summary>
 public class MeasurementToolKitControl : MonoBehaviour

@@ -40,7 +40,7 @@ public class RobotPreview : MonoBehaviour
 	// Time when the mouse cursor last hovered over the preview
     private float hoverTime = float.MinValue;
     
-	// Seconds of no mouse movement before the preview autorotates
+	// Seconds after the mouse last hovered over the preview before it autorotates
 	public float hoverDelay = 2.0f;
 
     private void Update()

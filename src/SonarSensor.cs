@@ -22,7 +22,7 @@ public class SonarSensor : ProximitySensor
 
     protected override void RunSensor()
     {
-        // World units are metres; e.g. a hit at 0.425 reads 43.
+        // World units are metres; e.g. a hit at 0.54 reads 54.
         float nearest = GetReading().Min(hit => hit.distance);
         handler.Value = Mathf.RoundToInt(nearest * 100);
     }

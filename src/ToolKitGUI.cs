@@ -8,7 +8,7 @@ public class ToolKitGUI : MonoBehaviour
 {
 	//------------------Editor Editable
 	/// <summary>
-	/// The GUI Skin to render the 2 buttons on the screen
+	/// The GUI Skin to render the buttons on the screen
 	/// </summary>
 	public GUISkin MeasurementKitSkin;
 	/// <summary>
@@ -91,7 +91,7 @@ public class ToolKitGUI : MonoBehaviour
 			
 			//Multi waypoint button
 			if(GUILayout.Button("MULTIPLE WP",multiWPStyle) && MeasurementToolON)
-			{	//Whether single mode is on or not...clear the way points and shift from one mode to multiple waypoints.
+			{
 				// From MULTIPLE, a click goes to NONE and keeps the waypoints. From NONE, it
 				// clears the waypoints only if the previous mode was SINGLE. From SINGLE, it
 				// always clears.

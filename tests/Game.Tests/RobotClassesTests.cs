@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's own classes, each through the first-commit code that calls it.</summary>
+/// <summary>The game's own classes, each through the game code that calls it.</summary>
 public class RobotClassesTests
 {
     [Fact]

@@ -32,8 +32,7 @@ public static class World
     /// <summary>A box collider at a position; a trigger unless solid.</summary>
     public static BoxCollider Box(string name, Vector3 position, Vector3 size, bool trigger = true)
     {
-        var box = Add<BoxCollider>(name, b => { b.size = size; b.isTrigger = trigger; }, position);
-        return box;
+        return Add<BoxCollider>(name, b => { b.size = size; b.isTrigger = trigger; }, position);
     }
 
     /// <summary>A ball: a Grabbable rigidbody with a box collider and a HeldObject.</summary>
@@ -45,13 +44,12 @@ public static class World
         return body;
     }
 
-    /// <summary>A level scene's core: a start point object per start point of the current level and a ChallengeManager, run one frame so the robot spawns.</summary>
+    /// <summary>A level scene's core: a start point object per start point of the current level and a ChallengeManager, which spawns the robot on the next frame.</summary>
     public static ChallengeManager Level()
     {
         foreach (var sp in LevelInfo.current.startpoints)
             Box(sp.name, new Vector3(sp.color == AllianceColor.Red ? -1 : 1, 0, 0), new Vector3(0.6f, 0.4f, 0.6f)).gameObject.AddComponent<RobotDetector>();
-        var cm = Add<ChallengeManager>("ChallengeManager");
-        return cm;
+        return Add<ChallengeManager>("ChallengeManager");
     }
 
     public static bool Shows(string text) { return ScreenLog.Entries.Any(e => e.text == text); }
