@@ -12,8 +12,7 @@ namespace UnityEngine
 
         public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options)
         {
-            Rect r = GUILayoutUtility.GetRect(GUIContent.Temp(image), style, options);
-            GUI.Label(r, image, style);
+            GUI.Label(GUILayoutUtility.GetRect(GUIContent.Temp(image), style, options), image, style);
         }
 
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options)

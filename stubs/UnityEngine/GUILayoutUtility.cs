@@ -99,8 +99,7 @@ namespace UnityEngine
 
         internal static void Space(float pixels)
         {
-            Group g = top;
-            g.along += pixels;
+            top.along += pixels;
         }
 
         internal static void BeginGroup(bool horizontal)

@@ -41,8 +41,7 @@ namespace UnityEngine
         {
             try
             {
-                var ps = m.GetParameters();
-                var result = m.Invoke(c, ps.Length == 0 ? null : new[] { arg });
+                var result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
                 var routine = result as System.Collections.IEnumerator;
                 var mb = c as MonoBehaviour;
                 if (routine != null && mb != null) mb.StartCoroutine(routine);
